@@ -43,6 +43,16 @@ public class GameManager : MonoBehaviour
     public float nextLifeTime = 0.0f;
     public float nextInterstitialTime = 0.0f;
     public int rewardedVideoMode = 0;
+
+    /// <summary>
+    /// Values of rewardedVideoMode besides 0: the offer at StartGame gives an extra life for the
+    /// round (1), or is made at death and revives at once (2).
+    /// </summary>
+    public static class RewardedVideoMode
+    {
+        public const int extraLife = 1;
+        public const int instantExtraLife = 2;
+    }
     public int abTestGroupe;
 
     private Vector3 playerScorePosition;
@@ -1264,21 +1274,4 @@ sealed class SaveBinder : SerializationBinder
         }
         throw new SerializationException("Unexpected type in save file: " + typeName);
     }
-}
-
-[Serializable]
-public class Save
-{
-    public int bestScore;
-    public string nickname;
-    public int currentControl;
-    public bool hasSeenTuto;
-    public int nbParties;
-    public bool extralife;
-}
-
-[Serializable]
-public class SaveInventory
-{
-    public List<string> inventaire;
 }
