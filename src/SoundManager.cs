@@ -128,9 +128,8 @@ public class SoundManager : MonoBehaviour
         // Load clips.
         m_clips = m_parameters.GetSources();
 
-        // m_soundEnabled starts true, so this call always takes effect: it stores 0 and mutes
-        // every source.
-        SoundsEnabled = false;
+        // The stored choice, on by default; a stored 0 mutes every source.
+        SoundsEnabled = PlayerPrefs.GetInt(SoundManager.PLAYER_PREF_SOUNDS, 1) == 1;
     }
 
     /// <summary>
