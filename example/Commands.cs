@@ -50,6 +50,7 @@ namespace Example
                         InputField field = Find(w[1]).GetComponent<InputField>();
                         if (field == null) throw new Exception(w[1] + " has no InputField");
                         field.text = rest;
+                        field.onEndEdit.Invoke(field.text);
                         return "";
                     }
                 case "call":

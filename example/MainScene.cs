@@ -29,7 +29,9 @@ namespace Example
             Image background = U.Img("Background", menu);
             GameObject nickname = U.Ui("Nickname", menu);
             Text nicknameText = U.Txt("NicknameText", nickname);
-            nickname.AddComponent<InputField>().textComponent = nicknameText;
+            InputField nicknameField = nickname.AddComponent<InputField>();
+            nicknameField.textComponent = nicknameText;
+            nicknameField.onEndEdit.AddListener(s => GameManager.instance.CheckCheatCodes());
             U.Btn("Play", menu, "PLAY");
             GameObject highScoreBar = U.Img("HighScoreBar", menu).gameObject;
             Text highScoreText = U.Txt("HighScoreText", menu, "00.00%");
@@ -248,11 +250,17 @@ namespace Example
             return c;
         }
 
+        // Four arrows, each calling CellManager.Turn with its direction (TOP 0, RIGHT 1, DOWN 2, LEFT 3).
         static GameObject Pad(string name, GameObject parent)
         {
             GameObject pad = U.Hidden(U.Ui(name, parent));
-            U.Btn("Left", pad, "<");
-            U.Btn("Right", pad, ">");
+            string[] arrows = { "Up", "Right", "Down", "Left" };
+            string[] labels = { "^", ">", "v", "<" };
+            for (int i = 0; i < 4; i++)
+            {
+                int dir = i;
+                U.Btn(arrows[i], pad, labels[i]).GetComponent<Button>().onClick.AddListener(() => CellManager.instance.Turn(dir));
+            }
             return pad;
         }
 
