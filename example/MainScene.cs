@@ -14,6 +14,10 @@ namespace Example
             Prefabs p = Prefabs.Get();
 
             GameObject cam = Scenes.Camera();
+            // The board's backdrop: a quad whose vertex colours Background sets to a gradient.
+            GameObject backdrop = U.Go("Board background", cam);
+            backdrop.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[4] };
+            backdrop.AddComponent<Background>();
             U.Go("TileContainer");
             U.Go("BotContainer");
 
@@ -30,7 +34,7 @@ namespace Example
             GameObject nickname = U.Ui("Nickname", menu);
             Text nicknameText = U.Txt("NicknameText", nickname);
             nickname.AddComponent<InputField>().textComponent = nicknameText;
-            U.Btn("Play", menu, "PLAY");
+            U.Btn("Play", menu, "PLAY").AddComponent<ButtonAnim>();
             GameObject highScoreBar = U.Img("HighScoreBar", menu).gameObject;
             Text highScoreText = U.Txt("HighScoreText", menu, "00.00%");
             GameObject normal = ModeButton("ButtonNormal", menu, "NORMAL", false);

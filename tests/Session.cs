@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Session
 {
-    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-data");
+    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Environment.ProcessId);
 
     /// <summary>
     /// A launch; fresh empties the data folder first (a first launch), else it is a relaunch.
