@@ -28,7 +28,8 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string version { get { return "1.0"; } }
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        // Android unless a test plays as another build (e.g. IPhonePlayer for the store's restore).
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string bundleIdentifier { get { return "com.example.game"; } }
         public static int targetFrameRate { get; set; } = -1;
 
