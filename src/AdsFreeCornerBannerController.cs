@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The "ads free" corner banner of the menu; it shows while visible is not 0.
+/// The "ads free" corner banner of the menu; it shows while visible is not 0, which a player
+/// who bought the ads-free bundle never sees again.
 /// </summary>
 public class AdsFreeCornerBannerController : MonoBehaviour
 {
@@ -10,6 +11,7 @@ public class AdsFreeCornerBannerController : MonoBehaviour
 
     void Update()
     {
+        if (GameManager.instance.noAds) visible = 0;
         GetComponent<Image>().enabled = visible != 0;
     }
 }
