@@ -80,9 +80,11 @@ namespace Example
             Text diamondText = U.Txt("Text", diamondCounter, "0");
             GameObject heart = U.Hidden(U.Img("Heart", canvas).gameObject);
             U.Anim(heart);
+            // The old popup root, which the game keeps hidden; the offer's background and popup are
+            // beside it.
             GameObject extraLifeRoot = U.Ui("ExtraLife", canvas);
-            GameObject extraLifeBackground = U.Hidden(U.Img("ExtraLifeBackground", extraLifeRoot).gameObject);
-            GameObject extraLifePopup = U.Ui("ExtraLifePopup", extraLifeRoot);
+            GameObject extraLifeBackground = U.Hidden(U.Img("ExtraLifeBackground", canvas).gameObject);
+            GameObject extraLifePopup = U.Ui("ExtraLifePopup", extraLifeBackground);
             U.Anim(extraLifePopup);
             U.Btn("Watch", extraLifePopup, "WATCH");
             U.Btn("NoThanks", extraLifePopup, "NO THANKS");

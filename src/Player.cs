@@ -53,6 +53,7 @@ public class Player : MonoBehaviour
 
         if (isPlayer)
         {
+            GameManager.instance.UpdateScore();
             Camera.main.GetComponent<FollowPlayer>().SetTarget(transform);
             if (GameManager.instance.GetControl() == 0)
             {
