@@ -39,11 +39,18 @@ public class Player : MonoBehaviour
     private bool respawnAfterDeath = true;
     private int lastLandCellId;
 
-    void Start()
+    /// <summary>
+    /// Joins the players at once, so a batch of spawns counts the ones before it.
+    /// </summary>
+    void Awake()
     {
         playerId = ++CellManager.instance.nbJoueur;
         color = ColorManager.instance.AssignColor();
         GameManager.instance.AddPlayer(this);
+    }
+
+    void Start()
+    {
         GetComponent<SpriteRenderer>().sprite = ColorManager.instance.GetPlayerSpriteByColor(color);
         if (avatar != string.Empty)
         {

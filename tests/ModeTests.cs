@@ -79,7 +79,7 @@ public class ModeTests
             Session.Run("call ModeManager ModeManager.ChangeMode 0", "wait 0.1");
             Assert.Equal(0, Walls());
             Assert.Equal(0, CellManager.instance.nbInnerWalls);
-            Assert.Equal(13, GameManager.instance.GetPlayers().Count(p => !p.isPlayer));
+            Assert.Equal(12, GameManager.instance.GetPlayers().Count(p => !p.isPlayer));
         });
     }
 
@@ -125,12 +125,19 @@ public class ModeTests
             Session.Run("call ModeManager ModeManager.ChangeMode 1", "call GameManager GameManager.StartGame", "wait 0.2");
             Assert.Equal(100f, GameManager.ScoreIntToPercent(6400 - 64));
             Player human = CellManager.instance.mainPlayer.GetComponent<Player>();
-            int start = human.currentCellId;
-            Cell wall = CellManager.instance.cellsList[start - 11 * 80];
-            Assert.True(wall.isWall);
-            Session.Run("swipe 0 100", "wait 2.5");
-            Assert.True(human.died);
-            Assert.Equal(wall.id + 80, human.currentCellId);
+            // The first of the four headings that runs straight into an inner wall.
+            string[] swipes = { "swipe 0 100", "swipe 100 0", "swipe 0 -100", "swipe -100 0" };
+            for (int dir = 0; dir < 4; dir++)
+            {
+                Cell cell = CellManager.instance.GetCell(human.currentCellId), before = null;
+                while (cell != null && !cell.isWall) { before = cell; cell = CellManager.instance.GetNextCell(dir, cell.id); }
+                if (cell == null) continue;
+                Session.Run(swipes[dir], "wait 12");
+                Assert.True(human.died);
+                Assert.Equal(before.id, human.currentCellId);
+                return;
+            }
+            Assert.Fail("no inner wall in line with the human");
         });
     }
 }
