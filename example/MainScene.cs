@@ -234,6 +234,7 @@ namespace Example
                 i.boutique = p.boutiquePopup;
                 i.NoAdsBanner = adsFree;
             });
+            U.Go("MixPanelSample").AddComponent<MixPanelSample>();
             U.Go("AnalyticsManager").AddComponent<AnalyticsManager>();
             U.Add<Explosion>(U.Go("Explosion"), e => e.explosionPrefab = p.explosion);
             U.Go("FacebookManager").AddComponent<FacebookManager>();

@@ -200,7 +200,8 @@ public class ServiceTests
     }
 
     /// <summary>
-    /// example/ has no MixPanelSample, so the sample id stays 0: the Global group, Mixpanel on.
+    /// A sample id of 1 is in the first test, which a new player skips: the Global group, Mixpanel
+    /// on, then Control_5 once the tutorial is seen.
     /// </summary>
     [Fact]
     public void AFirstLaunchInitialisesFacebookAndJoinsTheGlobalGroup()
@@ -213,14 +214,14 @@ public class ServiceTests
             Assert.True(Facebook.Unity.FB.IsInitialized);
             Assert.Contains("Mixpanel: register ABGroup = Global", log);
             Assert.Contains("Mixpanel: track First time app launched", log);
-            Assert.Equal("Global", PlayerPrefs.GetString("ABGroupe"));
+            Assert.Equal("Control_5", PlayerPrefs.GetString("ABGroupe"));
             Assert.Equal(0, GameManager.instance.rewardedVideoMode);
         });
     }
 
     /// <summary>
-    /// The sample id the sampler would draw, given before the first launch's group pick; the group
-    /// is stored and picked again when the menu scene loads after the tutorial.
+    /// The sampler's stored draw picks the group at the first launch; it is stored and picked again
+    /// when the menu scene loads after the tutorial.
     /// </summary>
     [Theory]
     [InlineData(23, "RewardedEndGame_5")]
@@ -230,9 +231,8 @@ public class ServiceTests
     {
         Session.Play(() =>
         {
-            Session.Launch();
-            MixPanelSample.mixpanelGeneratedID = id;
-            Session.Run("call AnalyticsManager AnalyticsManager.SetAppLaunchFirst", "wait 0.1", "call Play TutoManager.Play", "wait 0.1");
+            Session.Launch(true, 1, id);
+            Session.Run("wait 0.1", "call Play TutoManager.Play", "wait 0.1");
             Assert.Equal(group, AnalyticsManager.ABgroupe);
             Assert.Equal(group, PlayerPrefs.GetString("ABGroupe"));
             Assert.Equal(id == 23 ? 2 : 0, GameManager.instance.rewardedVideoMode);

@@ -14,12 +14,19 @@ public static class Session
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Environment.ProcessId);
 
     /// <summary>
-    /// A launch; fresh empties the data folder first (a first launch), else it is a relaunch.
+    /// A launch; fresh empties the data folder first (a first launch), else it is a relaunch. A
+    /// fresh launch stores sampleId as MixPanelSample stores its draw (1: no AB test, Mixpanel
+    /// logs), unless it is 0, which leaves the draw to the sampler.
     /// </summary>
-    public static void Launch(bool fresh = true, int seed = 1)
+    public static void Launch(bool fresh = true, int seed = 1, int sampleId = 1)
     {
         if (fresh && Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         Application.persistentDataPath = DataPath;
+        if (fresh && sampleId != 0)
+        {
+            Host.Reset();
+            PlayerPrefs.SetInt("mixpanelGeneratedID", sampleId);
+        }
         UnityEngine.Random.InitState(seed);
         Boot.Launch();
     }

@@ -10,7 +10,7 @@ public class StartTests
     {
         Session.Play(() =>
         {
-            Session.Launch(true, 3);
+            Session.Launch(true, 5, 0);
             Assert.Equal("Swipe to move", Session.Run("wait 0.1", "print Text0").Trim());
             Session.Run("call Play TutoManager.Play", "wait 0.1", "type Nickname Bob", "call GameManager GameManager.StartGame", "wait 0.2",
                 "swipe 100 0", "wait 0.5", "swipe 0 -100", "wait 0.5", "swipe -100 0", "wait 0.5", "swipe 0 100", "wait 0.6");
