@@ -237,6 +237,7 @@ namespace Example
             U.Go("MixPanelSample").AddComponent<MixPanelSample>();
             U.Go("AnalyticsManager").AddComponent<AnalyticsManager>();
             U.Add<Explosion>(U.Go("Explosion"), e => e.explosionPrefab = p.explosion);
+            U.Go("Log").AddComponent<Log>();
             U.Go("FacebookManager").AddComponent<FacebookManager>();
         }
 

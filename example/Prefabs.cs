@@ -116,6 +116,7 @@ namespace Example
 
             victory = P("Victory");
             U.Sr(victory);
+            victory.AddComponent<FloatingObject>();
 
             BuildPlayer();
             BuildShop();
@@ -152,6 +153,7 @@ namespace Example
             pseudo.AddComponent<MeshRenderer>();
             GameObject crown = U.Go("Crown", player);
             U.Sr(crown);
+            crown.AddComponent<AnimPlayer>();
             crown.SetActive(false);
             Player pl = player.AddComponent<Player>();
             pl.pseudo = pseudo;
@@ -202,7 +204,7 @@ namespace Example
             U.Anim(boutiquePopup);
             boutiquePopup.AddComponent<BoutiqueManager>();
             U.Btn("Close", boutiquePopup, "X");
-            U.Btn("Restore", boutiquePopup, "Restore");
+            U.Btn("Restore", boutiquePopup, "Restore").AddComponent<DisableForPlatform>().platform = DisableForPlatform.platformEnum.Android;
             for (int i = 0; i < Boot.Bundles.Length; i++)
             {
                 GameObject b = U.Btn("Item" + i, boutiquePopup);

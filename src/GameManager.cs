@@ -45,8 +45,8 @@ public class GameManager : MonoBehaviour
     public int rewardedVideoMode = 0;
 
     /// <summary>
-    /// Values of rewardedVideoMode besides 0: the offer at StartGame gives an extra life for the
-    /// round (1), or is made at death and revives at once (2).
+    /// Values of rewardedVideoMode besides 0, for what a watched rewarded video gives: the round
+    /// starts with an extra life (1), or the dead human is revived at once (2).
     /// </summary>
     public static class RewardedVideoMode
     {

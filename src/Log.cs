@@ -11,7 +11,7 @@ public class Log : MonoBehaviour
     void Start()
     {
         instance = this;
-
+        StartCoroutine(LogScore());
     }
 
     // Update is called once per frame

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -75,6 +76,32 @@ public class HelperTests
 
             Assert.Equal("a/b/c", PathTools.Combine("a", "b", "c"));
             Assert.Equal("a/b/", PathTools.ExtractFolder("a/b/c.txt"));
+        });
+    }
+
+    /// <summary>
+    /// In a round the leader's crown pulses and the score log records each player every second;
+    /// the shop's Restore button, for Apple builds, is hidden on Android.
+    /// </summary>
+    [Fact]
+    public void TheCrownPulsesTheScoresAreLoggedAndRestoreIsHiddenOnAndroid()
+    {
+        Session.Play(() =>
+        {
+            Session.ToMenu();
+            Session.Run("call GameManager GameManager.StartGame", "wait 0.1");
+            Player leader = GameManager.instance.GetPlayers()[0];
+            Assert.True(leader.crown.activeSelf);
+            Session.Run("wait 1");
+            Assert.InRange(leader.crown.transform.localScale.y, 1.01f, 1.05f);
+            Hashtable scores = (Hashtable)Log.instance.datas[leader.playerId];
+            int logged = scores.Count;
+            Session.Run("wait 2");
+            Assert.Equal(logged + 2, scores.Count);
+            Assert.Equal(leader.score, scores[Mathf.FloorToInt(Time.timeSinceLevelLoad)]);
+
+            Session.Run("call UIManager UIManager.ShowBoutique", "wait 0.1");
+            Assert.False(Session.Find("Restore").activeSelf);
         });
     }
 }

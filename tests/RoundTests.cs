@@ -87,8 +87,11 @@ public class RoundTests
             FreezeBots();
             Human.score = 6400;
             Session.Run("call GameManager GameManager.UpdateScore");
-            Assert.NotNull(GameObject.Find("Victory(Clone)"));
-            Session.Run("wait 2.9");
+            Transform victory = GameObject.Find("Victory(Clone)").transform;
+            Assert.Equal(1f, victory.localPosition.z);
+            Session.Run("wait 1");
+            Assert.NotEqual(0f, victory.localPosition.y);
+            Session.Run("wait 1.9");
             Assert.NotNull(CellManager.instance.mainPlayer);
             Session.Run("wait 0.2");
             Assert.Null(CellManager.instance.mainPlayer);
