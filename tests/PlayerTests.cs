@@ -15,14 +15,14 @@ public class PlayerTests
 
     public static List<Player> Bots { get { return GameManager.instance.GetPlayers().Where(p => !p.isPlayer).ToList(); } }
 
-    public static void StartRound(int seed = 1, string nick = "Bob", bool fresh = true)
+    internal static void StartRound(int seed = 1, string nick = "Bob", bool fresh = true)
     {
         if (fresh) Session.ToMenu(seed);
         Session.Run("type Nickname " + nick, "call GameManager GameManager.StartGame", "wait 0.05");
     }
 
     /// <summary>Bots stop, as ModeManager sets their speed.</summary>
-    public static void FreezeBots()
+    internal static void FreezeBots()
     {
         foreach (Player p in Bots) p.speed = 0;
     }
@@ -30,7 +30,7 @@ public class PlayerTests
     static readonly string[] Swipes = { "swipe 0 100", "swipe 100 0", "swipe 0 -100", "swipe -100 0" };
 
     /// <summary>Turns toward dir (CellManager.TOP..LEFT) and runs frames until the human has gone n cells.</summary>
-    public static void Go(int dir, int n, bool pad = false)
+    internal static void Go(int dir, int n, bool pad = false)
     {
         Player h = Human;
         if (!h) return;
@@ -40,7 +40,7 @@ public class PlayerTests
     }
 
     /// <summary>Steers the human on a shortest way to the cell that keeps off its own trail.</summary>
-    public static void Walk(int target)
+    internal static void Walk(int target)
     {
         CellManager cm = CellManager.instance;
         Player h = Human;
@@ -80,7 +80,7 @@ public class PlayerTests
         return Math.Abs(a % 80 - b % 80) + Math.Abs(a / 80 - b / 80);
     }
 
-    public static void DieOnOwnTrail()
+    internal static void DieOnOwnTrail()
     {
         FreezeBots();
         Go(2, 5); Go(1, 2); Go(0, 2); Go(3, 3);
