@@ -169,12 +169,7 @@ public class MenuTests
         {
             if (Directory.Exists(Session.DataPath)) Directory.Delete(Session.DataPath, true);
             Write("playerInventory.dat", new System.Collections.Generic.Dictionary<string, int> { { "coins", 5 } });
-            StringWriter log = new StringWriter();
-            TextWriter stdout = System.Console.Out;
-            System.Console.SetOut(log);
-            try { Session.Launch(false); }
-            finally { System.Console.SetOut(stdout); }
-            Assert.Contains("SerializationException: Unexpected type in save file", log.ToString());
+            Assert.Contains("SerializationException: Unexpected type in save file", Session.Logged(() => Session.Launch(false)));
             Assert.Empty(GameManager.instance.inventaire);
         });
     }

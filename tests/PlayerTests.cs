@@ -94,15 +94,6 @@ public class PlayerTests
         return Bots.SelectMany(p => p.tailGoList).Select(g => g.GetComponent<Trail>()).OrderBy(t => Dist(t.currentCellId, Human.currentCellId)).First();
     }
 
-    public static string Logged(Action body)
-    {
-        TextWriter was = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { body(); } finally { Console.SetOut(was); }
-        return log.ToString();
-    }
-
     [Fact]
     public void TheHumanCapturesTheAreaOfItsClosedLoop()
     {

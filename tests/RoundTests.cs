@@ -213,16 +213,16 @@ public class RoundTests
         {
             StartRound(1, "Showinterstitial");
             DieOnOwnTrail();
-            Assert.Contains("MoPub: show interstitial", Logged(() => Session.Run("tap")));
+            Assert.Contains("MoPub: show interstitial", Session.Logged(() => Session.Run("tap")));
             Assert.Equal(0, GameManager.instance.nbParties);
             Session.Run("wait 1.05");
             Assert.Equal(1, GameManager.instance.nbParties);
             Session.Run("wait 2");
             StartRound(1, "Showbanner", false);
             DieOnOwnTrail();
-            Assert.DoesNotContain("MoPub: show interstitial", Logged(() => Session.Run("tap")));
+            Assert.DoesNotContain("MoPub: show interstitial", Session.Logged(() => Session.Run("tap")));
             Session.Launch(false);
-            Assert.Contains("MoPub: create banner", Logged(() => StartRound(1, "Showbanner", false)));
+            Assert.Contains("MoPub: create banner", Session.Logged(() => StartRound(1, "Showbanner", false)));
         });
     }
 }

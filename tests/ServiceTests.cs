@@ -11,16 +11,6 @@ using Xunit;
 public class ServiceTests
 {
     // What the game logs (Debug.Log, OpenURL) while the action runs.
-    static string Logged(Action action)
-    {
-        StringWriter w = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(w);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return w.ToString();
-    }
-
     // The menu after 31 games, then the menu's Rate button (GameManager.OpenRating).
     static void OpenRaterAfter31Games()
     {
@@ -51,7 +41,7 @@ public class ServiceTests
             OpenRaterAfter31Games();
             ClickStar(5);
             Assert.Contains("(active)", Session.Run("print \"Rater popup/Rate\""));
-            string log = Logged(() => Session.Run("call \"Rater popup/Rate\" Rater.OpenRatingPage", "wait 0.1"));
+            string log = Session.Logged(() => Session.Run("call \"Rater popup/Rate\" Rater.OpenRatingPage", "wait 0.1"));
             Assert.Contains("OpenURL: market://details?id=com.example.game", log);
             Assert.False(Rater.instance);
 
@@ -103,7 +93,7 @@ public class ServiceTests
             ClickStar(5);
             Assert.Contains("Review popup (active)", Session.Run("print \"Review popup\""));
             Assert.Contains("(inactive)", Session.Run("print \"Rater popup\""));
-            string log = Logged(() => Session.Run("call \"Review popup/Selector/Too hard\" Rater.LogReview \"Too hard\""));
+            string log = Session.Logged(() => Session.Run("call \"Review popup/Selector/Too hard\" Rater.LogReview \"Too hard\""));
             Assert.Contains("design event Rate_2 = 1", log);
             Assert.Contains("design event Rate_Too hard = 1", log);
             Assert.DoesNotContain("Rate_5", log);
@@ -117,7 +107,7 @@ public class ServiceTests
             Session.Run("call \"Review popup\" Review.ShowInput");
             Assert.Contains("(inactive)", Session.Run("print \"Review popup/Selector\""));
             Session.Run("type InputField Too many bots");
-            log = Logged(() => Session.Run("call \"Review popup\" Review.SendInput"));
+            log = Session.Logged(() => Session.Run("call \"Review popup\" Review.SendInput"));
             Assert.Contains("Mixpanel: track Bad review {Grade: 3, Reason: Other}", log);
             Assert.Contains("(active)", Session.Run("print \"Thanks popup\""));
         });
@@ -208,7 +198,7 @@ public class ServiceTests
     {
         Session.Play(() =>
         {
-            string log = Logged(() => Session.ToMenu());
+            string log = Session.Logged(() => Session.ToMenu());
             Assert.Contains("FB: init", log);
             Assert.Contains("FB: activate app", log);
             Assert.True(Facebook.Unity.FB.IsInitialized);

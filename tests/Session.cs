@@ -67,4 +67,17 @@ public static class Session
         thread.Join();
         if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
     }
+
+    /// <summary>
+    /// What the game wrote to the console while body ran.
+    /// </summary>
+    public static string Logged(Action body)
+    {
+        TextWriter was = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { body(); }
+        finally { Console.SetOut(was); }
+        return log.ToString();
+    }
 }

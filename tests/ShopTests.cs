@@ -26,16 +26,6 @@ public class ShopTests
     }
 
     // What the game writes to the console while the action runs.
-    static string Logs(Action action)
-    {
-        TextWriter old = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     /// <summary>
     /// Shop from the menu: the store's prices and titles, an unpaid buy grants nothing, a paid one
     /// adds the coins and shows the confirm popup, then the shop closes.
@@ -104,11 +94,11 @@ public class ShopTests
         Session.Play(() =>
         {
             OpenShop();
-            Assert.Contains("Not supported on this platform", Logs(() => Session.Run("call Restore BoutiqueManager.Restore", "wait 0.1")));
+            Assert.Contains("Not supported on this platform", Session.Logged(() => Session.Run("call Restore BoutiqueManager.Restore", "wait 0.1")));
             Application.platform = RuntimePlatform.IPhonePlayer;
             try
             {
-                string log = Logs(() => Session.Run("call Restore BoutiqueManager.Restore", "wait 0.1"));
+                string log = Session.Logged(() => Session.Run("call Restore BoutiqueManager.Restore", "wait 0.1"));
                 Assert.Contains("RestorePurchases started", log);
                 Assert.Contains("RestorePurchases continuing: True", log);
             }
