@@ -243,7 +243,8 @@ namespace Example
 
         static GameObject ModeButton(string name, GameObject parent, string label, bool locked)
         {
-            GameObject b = U.Btn(name, parent, label);
+            // Hidden until a cheat code or the Hardmode_5 AB group shows the modes.
+            GameObject b = U.Hidden(U.Btn(name, parent, label));
             U.Img("Barre", b);
             GameObject lk = U.Img("Lock", b).gameObject;
             lk.SetActive(locked);

@@ -141,6 +141,26 @@ public class AdManager : MonoBehaviour
         FetchInterstitials();
     }
 
+    // Unsubscribe when the scene that holds this manager is unloaded, so the static events do
+    // not call back into a destroyed manager.
+    void OnDestroy()
+    {
+        MoPubManager.onRewardedVideoLoadedEvent -= onRewardedVideoLoadedEvent;
+        MoPubManager.onRewardedVideoShownEvent -= onRewardedVideoSucceed;
+        MoPubManager.onRewardedVideoExpiredEvent -= onRewardedVideoExpired;
+        MoPubManager.onRewardedVideoFailedToPlayEvent -= onRewardedVideoFailedToPlay;
+        MoPubManager.onRewardedVideoFailedEvent -= onRewardedVideoFailedEvent;
+
+        MoPubManager.onInterstitialLoadedEvent -= onInterstitialLoaded;
+        MoPubManager.onInterstitialFailedEvent -= onInterstitialFailed;
+        MoPubManager.onInterstitialExpiredEvent -= onInterstitialExpired;
+        MoPubManager.onInterstitialShownEvent -= onInterstitialShown;
+        MoPubManager.onInterstitialClickedEvent -= onInterstitialClicked;
+        MoPubManager.onInterstitialDismissedEvent -= onInterstitialDismissed;
+
+        MoPubManager.onAdClickedEvent -= onAdClicked;
+    }
+
     private void OnApplicationPause(bool isPaused)
     {
         if (isPaused)

@@ -6,8 +6,9 @@ public class DisableForPlatform : MonoBehaviour {
 	public platformEnum platform;
 	// Use this for initialization
 	void Start () {
-		// Only the Android setting deactivates the object; the iOS setting leaves it active.
-		if (platform == platformEnum.Android) {
+		// The object is deactivated only on the platform chosen.
+		if ((platform == platformEnum.Android && Application.platform == RuntimePlatform.Android) ||
+			(platform == platformEnum.iOS && Application.platform == RuntimePlatform.IPhonePlayer)) {
 			gameObject.SetActive (false);
 		}
 	}

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class FloatingObject : MonoBehaviour {
 	private float startTime;
+	private float startY;
 	int lifeTime;
 	float dieAt;
 	public float speed = 1f;
@@ -10,6 +11,7 @@ public class FloatingObject : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		startTime = Time.time;
+		startY = transform.position.y;
 		// The integer overload gives 2 to 9 seconds.
 		lifeTime = Random.Range (2, 10);
 		dieAt = startTime + lifeTime;
@@ -18,11 +20,10 @@ public class FloatingObject : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		float toUp = this.transform.position.y;
+		float toUp = startY;
 		float toSide = this.transform.position.x;
 
-		// Each frame adds a sine offset to the current height, so the object drifts rather than
-		// oscillating about a fixed point.
+		// A sine offset about the height the object started at.
 		this.transform.position = new Vector3(transform.position.x, toUp + amplitude * Mathf.Sin (speed * Time.time), transform.position.z);
 	}
 }

@@ -103,8 +103,8 @@ public class GalleryController : MonoBehaviour
             }
 
             Transform xmassection = item.transform.Find("Blue edge/Content/Xmas special");
-            // Every third item, starting at index 0, gets the Xmas badge.
-            bool isXmas = (i % 3 == 0);
+            // Only a Christmas avatar gets the Xmas badge.
+            bool isXmas = AvatarController.instance.GetIsXmasSpecial(itemNames[i]);
             xmassection.gameObject.SetActive(isXmas);
 
             // Avatar

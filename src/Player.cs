@@ -169,6 +169,11 @@ public class Player : MonoBehaviour
             GetComponent<IA>().BotChooseDir();
         }
         if (currentDirection == -1) return;
+        // Two quick turns can leave the reverse of the last move pending: never turn back onto the trail.
+        if (lastDirection != -1 && currentDirection == (lastDirection + 2) % 4)
+        {
+            currentDirection = lastDirection;
+        }
 
         if (tailGoList.Count > 0 && currentDirection != lastDirection)
         {

@@ -262,27 +262,27 @@ public class UIManager : MonoBehaviour {
         buttonHard.GetComponent<Image>().color   = new Color(0, 0, 0, 0.4f);
         buttonInsane.GetComponent<Image>().color = new Color(0, 0, 0, 0.4f);
 
-        buttonNormal.GetComponentInChildren<Text>().color = new Color(255, 255, 255, 0.4f);
-        buttonHard.GetComponentInChildren<Text>().color   = new Color(255, 255, 255, 0.4f);
-        buttonInsane.GetComponentInChildren<Text>().color = new Color(255, 255, 255, 0.4f);
+        buttonNormal.GetComponentInChildren<Text>(true).color = new Color(255, 255, 255, 0.4f);
+        buttonHard.GetComponentInChildren<Text>(true).color   = new Color(255, 255, 255, 0.4f);
+        buttonInsane.GetComponentInChildren<Text>(true).color = new Color(255, 255, 255, 0.4f);
 
         if (ModeManager.GetMode() == ModeManager.HARD_MODE)
         {
             menuBackground.GetComponent<Image>().sprite = fondHard;
             buttonHard.GetComponent<Image>().color = new Color(0, 0, 0, 0.6f);
-            buttonHard.GetComponentInChildren<Text>().color = new Color(255, 255, 255, 0.6f);
+            buttonHard.GetComponentInChildren<Text>(true).color = new Color(255, 255, 255, 0.6f);
         }
         else if (ModeManager.GetMode() == ModeManager.INSANE_MODE)
         {
             menuBackground.GetComponent<Image>().sprite = fondInsane;
             buttonInsane.GetComponent<Image>().color = new Color(0, 0, 0, 0.6f);
-            buttonInsane.GetComponentInChildren<Text>().color = new Color(255, 255, 255, 0.6f);
+            buttonInsane.GetComponentInChildren<Text>(true).color = new Color(255, 255, 255, 0.6f);
         }
         else
         {
             menuBackground.GetComponent<Image>().sprite = fondNormal;
             buttonNormal.GetComponent<Image>().color = new Color(0, 0, 0, 0.6f);
-            buttonNormal.GetComponentInChildren<Text>().color = new Color(255, 255, 255, 0.6f);
+            buttonNormal.GetComponentInChildren<Text>(true).color = new Color(255, 255, 255, 0.6f);
         }
         
         

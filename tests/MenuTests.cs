@@ -78,7 +78,7 @@ public class MenuTests
             gm.coins = 12345;
             gm.avatarIdText = "id_CAT";
             gm.SaveProgress();
-            Session.Run("call ModeManager ModeManager.ChangeMode 0", "wait 1.1");
+            Session.Run("type Nickname Hardmodeleoestleplusbeau", "call ModeManager ModeManager.ChangeMode 0", "wait 1.1");
             Assert.Equal("Menu (active): Ann | PLAY | 100.00% | NORMAL | HARD | INSANE | CONTROLS | SHOP | SKINS", Print("Menu"));
             Assert.Equal("12 345", Print("NbCoins"));
             Assert.Equal("Inventory id_CAT(Clone)", Session.Find("CurrentAvatar").transform.GetChild(0).name);
@@ -244,8 +244,7 @@ public class MenuTests
         Session.Play(() =>
         {
             Session.ToMenu();
-            UIManager.instance.buttonHard.SetActive(false);
-            UIManager.instance.buttonInsane.SetActive(false);
+            Assert.False(UIManager.instance.buttonHard.activeSelf || UIManager.instance.buttonInsane.activeSelf);
             Session.Run("type Nickname Hardmodeleoestleplusbeau");
             Assert.True(UIManager.instance.buttonHard.activeSelf && UIManager.instance.buttonInsane.activeSelf);
 

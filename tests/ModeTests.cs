@@ -24,7 +24,7 @@ public class ModeTests
         Session.Play(() =>
         {
             Session.ToMenu(2);
-            Session.Run("call ModeManager ModeManager.ChangeMode 1");
+            Session.Run("type Nickname Hardmodeleoestleplusbeau", "call ModeManager ModeManager.ChangeMode 1");
             GameObject popup = Session.Find("Mode popup(Clone)");
             Assert.True(popup.activeInHierarchy);
             Assert.Equal("Canvas", popup.transform.parent.name);

@@ -179,7 +179,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ASwipeBackIsIgnoredAndTheEdgeKills()
+    public void ASwipeBackIsIgnoredEvenAfterAQuickTurnAndTheEdgeKills()
     {
         Session.Play(() =>
         {
@@ -187,6 +187,9 @@ public class PlayerTests
             FreezeBots();
             Go(0, 3);
             Session.Run("swipe 0 -100", "wait 0.3");
+            Assert.Equal(CellManager.TOP, Human.currentDirection);
+            // A turn then the reverse, within one cell: the player still does not turn back onto its trail.
+            Session.Run("swipe 100 0", "swipe 0 -100", "wait 0.3");
             Assert.Equal(CellManager.TOP, Human.currentDirection);
             Session.Run("wait 6");
             Assert.Null(CellManager.instance.mainPlayer);

@@ -191,7 +191,10 @@ public class RoundTests
             DieOnOwnTrail();
             Assert.True(Active("ExtraLifePopup"));
             Assert.True(h);
-            Session.Run("call AdManager AdManager.ShowRewardedVideo", "wait 1.6");
+            // After the first launch's tutorial reloaded the Main scene, only the live AdManager answers.
+            string log = Session.Logged(() => Session.Run("call AdManager AdManager.ShowRewardedVideo", "wait 1.6"));
+            Assert.Single(log.Split('\n'), l => l.StartsWith("onRewardedVideoSucceed"));
+            Assert.DoesNotContain("Error:", log);
             Assert.False(h.died);
             Assert.False(Active("ExtraLifePopup"));
             DieOnOwnTrail();
