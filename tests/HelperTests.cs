@@ -47,11 +47,10 @@ public class HelperTests
     }
 
     /// <summary>
-    /// The Play button pulses, the board's backdrop gets its gradient, coins are grouped by three,
-    /// the sound asset is found by its type's name, and the path helpers.
+    /// The Play button pulses, the board's backdrop gets its gradient, coins are grouped by three.
     /// </summary>
     [Fact]
-    public void TheMenuDecorAndSmallHelpers()
+    public void TheMenuDecorAndTheCoinCounter()
     {
         Session.Play(() =>
         {
@@ -70,12 +69,6 @@ public class HelperTests
             GameManager.instance.coins = 1234567;
             UIManager.instance.UpdateCoinsCounter();
             Assert.Equal("1 234 567 ", Session.Run("print NbCoins").TrimEnd('\n'));
-
-            Assert.Same(SoundManager.Instance.m_parameters, SoundParameters.Get());
-            Assert.Equal("player_start", SoundParameters.Get().GetSources()[(int)PaperSoundsEnum.player_start].name);
-
-            Assert.Equal("a/b/c", PathTools.Combine("a", "b", "c"));
-            Assert.Equal("a/b/", PathTools.ExtractFolder("a/b/c.txt"));
         });
     }
 

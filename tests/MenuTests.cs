@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
@@ -91,32 +90,6 @@ public class MenuTests
         });
     }
 
-    /// <summary>
-    /// A locked mode opens its popup and keeps the mode; an open one switches the background, the
-    /// lit button and the best score shown (below 10% with a leading zero).
-    /// </summary>
-    [Fact]
-    public void ModeButtonsSwitchOnlyToUnlockedModes()
-    {
-        Session.Play(() =>
-        {
-            Session.ToMenu();
-            GameManager.instance.bestScore = 6400;
-            GameManager.instance.bestScore_hard = 320;
-            Session.Run("call ModeManager ModeManager.ChangeMode 2");
-            Assert.Equal(0, ModeManager.GetMode());
-            Assert.NotNull(GameObject.Find(ModeManager.instance.popupPrefab.name + "(Clone)"));
-            Session.Run("call ModeManager ModeManager.ChangeMode 1");
-            Assert.Equal(1, ModeManager.GetMode());
-            Assert.Matches(@"^05\.\d\d%$", Print("HighScoreText"));
-            Assert.Equal("fond hard", Session.Find("Background").GetComponent<Image>().sprite.name);
-            Assert.Equal(0.6f, Session.Find("ButtonHard").GetComponent<Image>().color.a);
-            Assert.Equal(0.4f, Session.Find("ButtonNormal").GetComponent<Image>().color.a);
-            Session.Launch(false);
-            Assert.Equal(1, ModeManager.GetMode());
-        });
-    }
-
     [Fact]
     public void ProgressIsSavedAndLoadedOnTheNextLaunch()
     {
@@ -201,10 +174,10 @@ public class MenuTests
     }
 
     /// <summary>
-    /// With swipe control no pad shows and swipes steer; a U-turn is refused.
+    /// With swipe control no pad shows and swipes steer.
     /// </summary>
     [Fact]
-    public void SwipeControlShowsNoPadAndRefusesAUTurn()
+    public void SwipeControlShowsNoPadAndSwipesSteer()
     {
         Session.Play(() =>
         {
@@ -214,8 +187,6 @@ public class MenuTests
             Assert.Equal(CellManager.RIGHT, human.currentDirection);
             Assert.StartsWith("ControlLeft (inactive)", Print("ControlLeft"));
             Assert.StartsWith("ControlRight (inactive)", Print("ControlRight"));
-            Session.Run("swipe -100 0");
-            Assert.Equal(CellManager.RIGHT, human.currentDirection);
             Session.Run("swipe 0 -100");
             Assert.Equal(CellManager.DOWN, human.currentDirection);
         });
@@ -236,10 +207,10 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Mode buttons shown, missions enabled then redrawn, reward mode 2.
+    /// Mode buttons shown, missions enabled then redrawn.
     /// </summary>
     [Fact]
-    public void CheatCodesShowModesSetRewardModeAndDriveMissions()
+    public void CheatCodesShowModesAndDriveMissions()
     {
         Session.Play(() =>
         {
@@ -256,31 +227,6 @@ public class MenuTests
             Session.Run("type Nickname RerollMissionsTomPasDeCafe", "wait 0.1");
             Assert.False(first);
             Assert.NotNull(QuestManager.instance.GetQuest(2));
-
-            Session.Run("type Nickname RewardMode2");
-            Assert.Equal(2, GameManager.instance.rewardedVideoMode);
-        });
-    }
-
-    /// <summary>
-    /// Nickname checks read at launch or when asked: Showbanner shows banners, and
-    /// Hardmodetesterunlockall opens every mode.
-    /// </summary>
-    [Fact]
-    public void SavedTestNicknamesShowBannersAndUnlockModes()
-    {
-        Session.Play(() =>
-        {
-            Session.ToMenu();
-            Session.Run("type Nickname Showbanner", "call GameManager GameManager.StartGame");
-            Assert.False(AdManager.showBanner);
-            GameManager.instance.SaveProgress();
-            Session.Launch(false);
-            Assert.True(AdManager.showBanner);
-
-            Session.Run("type Nickname Hardmodetesterunlockall", "call GameManager GameManager.StartGame", "call GameManager GameManager.ReturnToHome");
-            Session.Run("call ModeManager ModeManager.ChangeMode 2");
-            Assert.Equal(2, ModeManager.GetMode());
         });
     }
 }

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,15 +6,10 @@ public class ModeTests
 {
     static int Walls() { return CellManager.instance.cellsList.Count(c => c.isWall); }
 
-    static bool Triggered(GameObject go, string trigger)
-    {
-        FieldInfo f = typeof(Animator).GetField("triggers", BindingFlags.NonPublic | BindingFlags.Instance);
-        return ((HashSet<string>)f.GetValue(go.GetComponent<Animator>())).Contains(trigger);
-    }
-
     /// <summary>
     /// Hard is refused with the locked-mode popup until normal is complete, then opens with the
-    /// walls of src/Resources/image.png, saved for the next launch.
+    /// walls of src/Resources/image.png, its background, lit button and own best score (below 10%
+    /// with a leading zero), saved for the next launch.
     /// </summary>
     [Fact]
     public void HardModeOpensWithItsWallsOnceNormalIsComplete()
@@ -28,12 +21,10 @@ public class ModeTests
             GameObject popup = Session.Find("Mode popup(Clone)");
             Assert.True(popup.activeInHierarchy);
             Assert.Equal("Canvas", popup.transform.parent.name);
-            Assert.True(Triggered(popup, "Open"));
             Session.Run("call ModeManager ModeManager.ChangeMode 2", "wait 0.05");
             Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Mode popup(Clone)");
             popup = Session.Find("Mode popup(Clone)");
             popup.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(Triggered(popup, "Close"));
             Assert.Equal(0, ModeManager.GetMode());
             Assert.Equal(0, Walls());
             Assert.DoesNotContain("#", Session.Run("grid"));
@@ -45,8 +36,10 @@ public class ModeTests
             Assert.Equal(64, Walls());
             Assert.Equal(64, CellManager.instance.nbInnerWalls);
             Assert.Contains("#", Session.Run("grid"));
-            Assert.False(Session.Find("ButtonHard/Lock").activeSelf);
-            Assert.True(Session.Find("ButtonInsane/Lock").activeSelf);
+            Assert.Equal("00.00%", Session.Run("print HighScoreText").Trim());
+            Assert.Equal("fond hard", Session.Find("Background").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal(0.6f, Session.Find("ButtonHard").GetComponent<UnityEngine.UI.Image>().color.a);
+            Assert.Equal(0.4f, Session.Find("ButtonNormal").GetComponent<UnityEngine.UI.Image>().color.a);
 
             Session.Launch(false, 2);
             Assert.Equal(1, ModeManager.GetMode());

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The snakes on the board (src/Player.cs): capture, kill, death, bots. Helpers steer the human
-/// by typed swipes (or the pads' CellManager.Turn) and run frames until it has gone so far.
+/// by typed swipes and run frames until it has gone so far.
 /// </summary>
 public class PlayerTests
 {
@@ -30,12 +29,12 @@ public class PlayerTests
     static readonly string[] Swipes = { "swipe 0 100", "swipe 100 0", "swipe 0 -100", "swipe -100 0" };
 
     /// <summary>Turns toward dir (CellManager.TOP..LEFT) and runs frames until the human has gone n cells.</summary>
-    internal static void Go(int dir, int n, bool pad = false)
+    internal static void Go(int dir, int n)
     {
         Player h = Human;
         if (!h) return;
         int start = h.currentCellId;
-        Session.Run(pad ? "call CellManager CellManager.Turn " + dir : Swipes[dir]);
+        Session.Run(Swipes[dir]);
         for (int f = 0; f < 900 && h && !h.died && Dist(start, h.currentCellId) < n; f++) Session.Run("wait 0.01");
     }
 
@@ -95,7 +94,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheHumanCapturesTheAreaOfItsClosedLoop()
+    public void TheHumanCapturesTheAreaOfItsClosedLoopAndLeadsTheTopFive()
     {
         Session.Play(() =>
         {
@@ -109,6 +108,8 @@ public class PlayerTests
             Assert.Equal(h.playerId, CellManager.instance.GetCell(c - 162).owner);
             Assert.Empty(h.tailGoList);
             Assert.Equal("1- 0.39% Bob", Session.Find("PlayerSlot/Points").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("1- 0.39% Bob", Session.Find("Slot1/Points").GetComponent<UnityEngine.UI.Text>().text);
+            for (int i = 2; i <= 5; i++) Assert.StartsWith(i + "- 0.14% ", Session.Find("Slot" + i + "/Points").GetComponent<UnityEngine.UI.Text>().text);
         });
     }
 
@@ -153,6 +154,7 @@ public class PlayerTests
             StartRound();
             Dictionary<Player, int> cells = Bots.ToDictionary(p => p, p => p.currentCellId);
             Session.Run("wait 4");
+            Assert.Contains(cells.Keys, p => p);
             Assert.All(cells.Keys.Where(p => p), p => Assert.NotEqual(cells[p], p.currentCellId));
             Assert.Contains(Bots, p => p.score > 9 && p.ownedCells.All(c => c.owner == p.playerId));
         });

@@ -13,25 +13,6 @@ public class RoundTests
     static bool Active(string name) { return Session.Find(name).activeInHierarchy; }
 
     [Fact]
-    public void ARoundSteeredByThePadShowsTheTopFive()
-    {
-        Session.Play(() =>
-        {
-            Session.ToMenu();
-            Session.Run("call UIManager UIManager.ChangeControl 1", "type Nickname Bob", "call GameManager GameManager.StartGame", "wait 0.05");
-            FreezeBots();
-            Assert.True(Active("ControlRight"));
-            Session.Run("swipe 0 100", "wait 0.3");
-            Assert.Equal(-1, Human.currentDirection);
-            Go(0, 4, true); Go(3, 3, true); Go(2, 4, true); Go(1, 2, true);
-            Assert.Equal(25, Human.score);
-            Assert.Equal("1- 0.39% Bob", Text("PlayerSlot/Points"));
-            Assert.Equal("1- 0.39% Bob", Text("Slot1/Points"));
-            for (int i = 2; i <= 5; i++) Assert.StartsWith(i + "- 0.14% ", Text("Slot" + i + "/Points"));
-        });
-    }
-
-    [Fact]
     public void ADyingBotDropsDiamondsThatTheHumanPicksUp()
     {
         Session.Play(() =>

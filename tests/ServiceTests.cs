@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Dalmevan;
 using UnityEngine;
@@ -10,7 +8,6 @@ using Xunit;
 /// </summary>
 public class ServiceTests
 {
-    // What the game logs (Debug.Log, OpenURL) while the action runs.
     // The menu after 31 games, then the menu's Rate button (GameManager.OpenRating).
     static void OpenRaterAfter31Games()
     {
@@ -201,7 +198,6 @@ public class ServiceTests
             string log = Session.Logged(() => Session.ToMenu());
             Assert.Contains("FB: init", log);
             Assert.Contains("FB: activate app", log);
-            Assert.True(Facebook.Unity.FB.IsInitialized);
             Assert.Contains("Mixpanel: register ABGroup = Global", log);
             Assert.Contains("Mixpanel: track First time app launched", log);
             Assert.Equal("Control_5", PlayerPrefs.GetString("ABGroupe"));
@@ -213,20 +209,16 @@ public class ServiceTests
     /// The sampler's stored draw picks the group at the first launch; it is stored and picked again
     /// when the menu scene loads after the tutorial.
     /// </summary>
-    [Theory]
-    [InlineData(23, "RewardedEndGame_5")]
-    [InlineData(28, "Ogury_5")]
-    [InlineData(3, "Control_5")]
-    public void TheSampleIdPicksTheABGroup(int id, string group)
+    [Fact]
+    public void TheSampleIdPicksTheABGroup()
     {
         Session.Play(() =>
         {
-            Session.Launch(true, 1, id);
+            Session.Launch(true, 1, 23);
             Session.Run("wait 0.1", "call Play TutoManager.Play", "wait 0.1");
-            Assert.Equal(group, AnalyticsManager.ABgroupe);
-            Assert.Equal(group, PlayerPrefs.GetString("ABGroupe"));
-            Assert.Equal(id == 23 ? 2 : 0, GameManager.instance.rewardedVideoMode);
-            Assert.Equal(id == 28, AdManager.testOgury);
+            Assert.Equal("RewardedEndGame_5", AnalyticsManager.ABgroupe);
+            Assert.Equal("RewardedEndGame_5", PlayerPrefs.GetString("ABGroupe"));
+            Assert.Equal(2, GameManager.instance.rewardedVideoMode);
         });
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -25,7 +23,6 @@ public class ShopTests
         return GameObject.Find(name) != null;
     }
 
-    // What the game writes to the console while the action runs.
     /// <summary>
     /// Shop from the menu: the store's prices and titles, an unpaid buy grants nothing, a paid one
     /// adds the coins and shows the confirm popup, then the shop closes.
