@@ -20,19 +20,12 @@ public static class MoPubManager
         onInterstitialShownEvent, onInterstitialClickedEvent, onInterstitialDismissedEvent;
     public static event Action<string> onAdClickedEvent;
 
-    static readonly List<Action> pending = new List<Action>();
+    static readonly NextFrame pending = new NextFrame();
 
     static MoPubManager()
     {
-        Host.Tick += () =>
-        {
-            Action[] now = pending.ToArray();
-            pending.Clear();
-            foreach (Action a in now) a();
-        };
         Host.Resetting += () =>
         {
-            pending.Clear();
             onRewardedVideoLoadedEvent = onRewardedVideoShownEvent = onRewardedVideoExpiredEvent = null;
             onRewardedVideoFailedToPlayEvent = onRewardedVideoFailedEvent = null;
             onInterstitialLoadedEvent = onInterstitialFailedEvent = onInterstitialExpiredEvent = null;

@@ -20,7 +20,7 @@ namespace UnityEngine.Purchasing
         class Entry { public string title, priceString; public decimal price; }
 
         static readonly Dictionary<string, Entry> catalogue = new Dictionary<string, Entry>();
-        static readonly List<Action> pending = new List<Action>();
+        static readonly NextFrame pending = new NextFrame();
         internal static readonly Dictionary<string, IssuedReceipt> issued = new Dictionary<string, IssuedReceipt>();
         static int nextTransaction = 1;
 
@@ -29,13 +29,7 @@ namespace UnityEngine.Purchasing
 
         static StandInStore()
         {
-            Host.Tick += () =>
-            {
-                Action[] now = pending.ToArray();
-                pending.Clear();
-                foreach (Action a in now) a();
-            };
-            Host.Resetting += () => { pending.Clear(); issued.Clear(); PayNext = false; };
+            Host.Resetting += () => { issued.Clear(); PayNext = false; };
         }
 
         public static void AddProduct(string id, string title, string priceString, decimal price)

@@ -204,7 +204,7 @@ namespace UnityEngine
     }
 
     // Instantiate: copies the hierarchy like Unity: a new component per original, serialized fields
-    // copied (public / [SerializeField] on the game's scripts, all fields on the engine's own stand-in
+    // copied (public on the game's scripts, all fields on the engine's own stand-in
     // components), references inside the copied hierarchy re-pointed at the copies.
     internal static class Cloner
     {
@@ -295,23 +295,13 @@ namespace UnityEngine
                 foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                    if (engine || (!f.IsInitOnly && (f.IsPublic || HasSerializeField(f)) && Serializable(f.FieldType, true)))
+                    if (engine || (!f.IsInitOnly && f.IsPublic && Serializable(f.FieldType, true)))
                         list.Add(f);
                 }
             }
             cached = list.ToArray();
             fieldCache[type] = cached;
             return cached;
-        }
-
-        static bool HasSerializeField(FieldInfo f)
-        {
-            foreach (object a in f.GetCustomAttributes(true))
-            {
-                string n = a.GetType().Name;
-                if (n == "SerializeField" || n == "SerializeFieldAttribute") return true;
-            }
-            return false;
         }
 
         static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
@@ -342,7 +332,6 @@ namespace UnityEngine
             if (v is Object) return map.TryGetValue(v, out mapped) ? mapped : v;
             Type t = v.GetType();
             if (t.IsValueType || v is string) return v;
-            if (v is Delegate d) return Retarget(d, map);
             if (depth > 8) return v;
             if (v is Array a)
             {
@@ -370,20 +359,6 @@ namespace UnityEngine
                 return n;
             }
             return v;
-        }
-
-        // A listener set on an original component calls the copy's component instead.
-        static Delegate Retarget(Delegate d, Dictionary<object, object> map)
-        {
-            Delegate result = null;
-            foreach (Delegate one in d.GetInvocationList())
-            {
-                object target;
-                Delegate n = one.Target != null && map.TryGetValue(one.Target, out target)
-                    ? Delegate.CreateDelegate(one.GetType(), target, one.Method) : one;
-                result = Delegate.Combine(result, n);
-            }
-            return result;
         }
     }
 }

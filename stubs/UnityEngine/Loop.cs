@@ -42,12 +42,6 @@ namespace UnityEngine
 
         public static void Tap() { tapNext = true; }
 
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour b in Engine.behaviours.ToArray())
-                if (b.awoken && Engine.Alive(b)) Engine.Send(b, b.Msg.OnApplicationPause, paused);
-        }
-
         public static void Wait(float seconds)
         {
             int n = (int)Math.Ceiling(seconds / FrameTime - 1e-3);
@@ -102,12 +96,31 @@ namespace UnityEngine
         }
     }
 
+    // The plug-ins' calls queued for the next frame, run at Host.Tick in order; dropped on Host.Reset.
+    internal sealed class NextFrame
+    {
+        readonly List<Action> pending = new List<Action>();
+
+        internal NextFrame()
+        {
+            Host.Tick += () =>
+            {
+                Action[] now = pending.ToArray();
+                pending.Clear();
+                foreach (Action a in now) a();
+            };
+            Host.Resetting += pending.Clear;
+        }
+
+        internal void Add(Action a) { pending.Add(a); }
+    }
+
     // The callbacks a MonoBehaviour type has, found by name (private ones and base classes' too).
     internal sealed class Messages
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
         static readonly Dictionary<string, MethodInfo> byName = new Dictionary<string, MethodInfo>();
-        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationPause;
+        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
 
         internal static Messages Of(Type t)
         {
@@ -118,7 +131,6 @@ namespace UnityEngine
                 Awake = Find(t, "Awake", 0), OnEnable = Find(t, "OnEnable", 0), Start = Find(t, "Start", 0),
                 Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), FixedUpdate = Find(t, "FixedUpdate", 0),
                 OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0),
-                OnApplicationPause = Find(t, "OnApplicationPause", 1),
             };
             cache[t] = m;
             return m;
@@ -394,7 +406,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time { get { return (float)t; } }
         public static float unscaledTime { get { return (float)unscaled; } }
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static float timeSinceLevelLoad { get { return (float)(t - levelStart); } }
         internal static double Now { get { return t; } }
 
@@ -422,7 +433,6 @@ namespace UnityEngine
         internal static bool tap;
         public static int touchCount { get { return tap ? 1 : 0; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && tap; }
-        public static bool GetMouseButton(int button) { return button == 0 && tap; }
     }
 
     // Parameters are kept; animation events registered by the host (AddEvent) fire after the clip's
@@ -453,7 +463,6 @@ namespace UnityEngine
         }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
         internal override void EngineDisabled()
         {

@@ -7,23 +7,15 @@ using StbImageSharp;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
 
     // The host makes a blank one with `new Sprite { name = "..." }`.
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-    }
+    public class Sprite : Object { }
 
     public class Texture2D : Object
     {
         readonly int w, h;
         readonly byte[] rgba; // rows from the top of the image, 4 bytes a pixel
-
-        public Texture2D(int width, int height) : this(width, height, new byte[width * height * 4]) { }
 
         // Raw RGBA bytes, first row = top row of the image.
         public Texture2D(int width, int height, byte[] rgba)
@@ -138,11 +130,10 @@ namespace UnityEngine
         }
     }
 
-    // Plays for `duration` seconds (scaled time) from its first use or Play, unless stopped.
+    // Plays for `duration` seconds (scaled time) from its first use.
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool playOnAwake = true;
 
         [NonSerialized] bool started, playing;
         [NonSerialized] float startedAt;
@@ -152,7 +143,7 @@ namespace UnityEngine
             if (!started)
             {
                 started = true;
-                playing = playOnAwake;
+                playing = true;
                 startedAt = Time.time;
             }
             if (playing && Time.time - startedAt >= duration) playing = false;
@@ -160,27 +151,11 @@ namespace UnityEngine
 
         public bool isPlaying { get { Check(); return playing; } }
         public bool IsAlive() { return isPlaying; }
-        public bool IsAlive(bool withChildren) { return isPlaying; }
-
-        public void Play()
-        {
-            started = true;
-            playing = true;
-            startedAt = Time.time;
-        }
-
-        public void Stop()
-        {
-            started = true;
-            playing = false;
-        }
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main

@@ -62,11 +62,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in Engine.objects.ToArray())
                 if (!go.destroyed && !go.asset && go.scene == buildIndex && go.transform.parentT == null) Object.Destroy(go);
         }
-        public static void UnloadScene(string name)
-        {
-            Entry e = Lookup(name);
-            if (e != null) UnloadScene(e.index);
-        }
 
         internal static void ApplyPending()
         {

@@ -18,14 +18,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // [Serializable]: Instantiate copies the listeners, re-pointed at the copy (like listeners set in the inspector).
+    // [Serializable]: Instantiate copies the listeners.
     [Serializable]
     public class UnityEvent
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
 
@@ -34,8 +32,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }
@@ -86,7 +82,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public TextAnchor alignment = TextAnchor.UpperLeft;
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -94,10 +89,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Button : Selectable
     {
@@ -111,32 +103,23 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
 
         public Text textComponent;
-        public int characterLimit;
 
-        [SerializeField] string m_Text = "";
-        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        string m_Text = "";
         SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
-        // Setting text updates textComponent and raises onValueChanged when it changes.
+        // Setting text updates textComponent.
         public string text
         {
             get { return m_Text; }
             set
             {
-                string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                bool changed = v != m_Text;
-                m_Text = v;
-                if (textComponent != null) textComponent.text = v;
-                if (changed) m_OnValueChanged.Invoke(v);
+                m_Text = value ?? "";
+                if (textComponent != null) textComponent.text = m_Text;
             }
         }
     }
