@@ -1,6 +1,7 @@
 // The start (plays Unity's part): registers the scenes and assets, and launches the game.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -9,50 +10,17 @@ using Lean.Localization;
 
 namespace Example
 {
-    public struct QuestInfo
-    {
-        public Type type;
-        public int objective;
-        public int reward;
-        public string text;
-
-        public QuestInfo(Type type, int objective, int reward, string text)
-        {
-            this.type = type;
-            this.objective = objective;
-            this.reward = reward;
-            this.text = text;
-        }
-    }
-
-    public struct BundleInfo
-    {
-        public string id, title, price;
-        public decimal amount;
-        public int coins;
-        public bool popular, best, adsFree;
-
-        public BundleInfo(string id, string title, string price, decimal amount, int coins, bool popular, bool best, bool adsFree)
-        {
-            this.id = id;
-            this.title = title;
-            this.price = price;
-            this.amount = amount;
-            this.coins = coins;
-            this.popular = popular;
-            this.best = best;
-            this.adsFree = adsFree;
-        }
-    }
+    public record struct QuestInfo(Type type, int objective, int reward, string text);
 
     public static class Boot
     {
-        public static readonly BundleInfo[] Bundles =
+        // IAPManager's bundles; the store sells each as "<nbCoins> Coins (Paper)" or "No Ads (Paper)" at its dollar price.
+        public static readonly IAPsBundle[] Bundles =
         {
-            new BundleInfo("com.example.game.coins500", "500 Coins (Paper)", "$0.99", 0.99m, 500, false, false, false),
-            new BundleInfo("com.example.game.coins3000", "3000 Coins (Paper)", "$2.99", 2.99m, 3000, true, false, false),
-            new BundleInfo("com.example.game.coins10000", "10000 Coins (Paper)", "$6.99", 6.99m, 10000, false, true, true),
-            new BundleInfo("com.example.game.noads", "No Ads (Paper)", "$1.99", 1.99m, 0, false, false, true),
+            new IAPsBundle { bundleId = "com.example.game.coins500", nbCoins = 500, dollarPrice = 0.99f },
+            new IAPsBundle { bundleId = "com.example.game.coins3000", nbCoins = 3000, dollarPrice = 2.99f, isPopular = true },
+            new IAPsBundle { bundleId = "com.example.game.coins10000", nbCoins = 10000, dollarPrice = 6.99f, isBestOffer = true, isAdsFree = true },
+            new IAPsBundle { bundleId = "com.example.game.noads", dollarPrice = 1.99f, isAdsFree = true },
         };
 
         public static readonly QuestInfo[] QuestInfos =
@@ -86,15 +54,11 @@ namespace Example
         static bool registered;
         static readonly List<KeyValuePair<FieldInfo, object>> statics = new List<KeyValuePair<FieldInfo, object>>();
 
+        // Each launch gives the bundles new sprites.
         public static IAPsBundle[] MakeBundles()
         {
-            IAPsBundle[] b = new IAPsBundle[Bundles.Length];
-            for (int i = 0; i < b.Length; i++)
-            {
-                BundleInfo x = Bundles[i];
-                b[i] = new IAPsBundle { bundleId = x.id, nbCoins = x.coins, dollarPrice = (float)x.amount, isPopular = x.popular, isBestOffer = x.best, isAdsFree = x.adsFree, image = U.Spr("bundle" + i) };
-            }
-            return b;
+            for (int i = 0; i < Bundles.Length; i++) Bundles[i].image = U.Spr("bundle" + i);
+            return Bundles;
         }
 
         // A fresh launch: drops every object and the game's static state (a new process in
@@ -138,7 +102,9 @@ namespace Example
             }
             Resources.Register("SoundParameters", Sounds);
 
-            foreach (BundleInfo b in Bundles) StandInStore.AddProduct(b.id, b.title, b.price, b.amount);
+            foreach (IAPsBundle b in Bundles)
+                StandInStore.AddProduct(b.bundleId, (b.nbCoins > 0 ? b.nbCoins + " Coins" : "No Ads") + " (Paper)",
+                    "$" + b.dollarPrice.ToString("0.00", CultureInfo.InvariantCulture), (decimal)b.dollarPrice);
         }
 
         static AudioClip Clip(string name)
