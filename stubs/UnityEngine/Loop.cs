@@ -182,10 +182,10 @@ namespace UnityEngine
             Debug.LogError(e.GetType().Name + ": " + e.Message + (stack.Length > 0 ? "\n" + stack : ""));
         }
 
-        internal static object Send(MonoBehaviour b, MethodInfo m, params object[] args)
+        internal static object Send(MonoBehaviour b, MethodInfo m)
         {
             if (m == null) return null;
-            try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
+            try { return m.Invoke(b, null); }
             catch (Exception e) { LogException(e); return null; }
         }
 
@@ -435,8 +435,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && tap; }
     }
 
-    // Parameters are kept; animation events registered by the host (AddEvent) fire after the clip's
-    // length of game time when their trigger is set on an enabled animator of an active object.
+    // Animation events registered by the host (AddEvent) fire after the clip's length of game time
+    // when their trigger is set on an enabled animator of an active object; other parameters drive
+    // nothing here.
     public class Animator : Behaviour
     {
         sealed class Clip
@@ -446,8 +447,6 @@ namespace UnityEngine
         }
 
         Dictionary<string, Clip> events = new Dictionary<string, Clip>();
-        [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] HashSet<string> triggers = new HashSet<string>();
 
         public void AddEvent(string trigger, float length, params string[] methods)
         {
@@ -459,15 +458,13 @@ namespace UnityEngine
             if (destroyed || !isEnabled || !go.activeInHierarchy) return;
             Clip clip;
             if (events.TryGetValue(name, out clip)) Engine.ScheduleAnimation(this, clip.length, clip.methods);
-            else triggers.Add(name);
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void ResetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
 
         internal override void EngineDisabled()
         {
             Engine.animEvents.RemoveAll(e => e.animator == this);
-            triggers.Clear();
         }
     }
 }
