@@ -1,5 +1,5 @@
 // The start (plays Unity's part): typed commands that stand for the player's input and eyes:
-// wait, call, swipe, tap, type, print, grid and # comments.
+// wait, call, swipe, tap, pause, resume, type, print, grid and # comments.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +38,10 @@ namespace Example
                 case "tap":
                     Host.Tap();
                     Host.Frame();
+                    return "";
+                case "pause":
+                case "resume":
+                    Host.Pause(w[0] == "pause");
                     return "";
                 case "swipe":
                     Need(w, 3);

@@ -221,4 +221,17 @@ public class ServiceTests
             Assert.Equal(2, GameManager.instance.rewardedVideoMode);
         });
     }
+
+    /// <summary>
+    /// The app leaving pauses the ads SDK; coming back resumes it and reconnects Tenjin.
+    /// </summary>
+    [Fact]
+    public void LeavingPausesTheAdsAndComingBackResumesThemAndReconnectsTenjin()
+    {
+        Session.ToMenu();
+        Assert.Contains("Supersonic: pause", Session.Logged(() => Session.Run("pause")));
+        string log = Session.Logged(() => Session.Run("resume"));
+        Assert.Contains("Supersonic: resume", log);
+        Assert.Contains("Tenjin: connect", log);
+    }
 }

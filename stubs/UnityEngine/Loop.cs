@@ -42,6 +42,13 @@ namespace UnityEngine
 
         public static void Tap() { tapNext = true; }
 
+        // The app leaving (true) or coming back (false): OnApplicationPause on every awoken, live behaviour.
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour b in Engine.behaviours.ToArray())
+                if (b.awoken && Engine.Alive(b)) Engine.Send(b, b.Msg.OnApplicationPause, paused);
+        }
+
         public static void Wait(float seconds)
         {
             int n = (int)Math.Ceiling(seconds / FrameTime - 1e-3);
@@ -120,7 +127,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
         static readonly Dictionary<string, MethodInfo> byName = new Dictionary<string, MethodInfo>();
-        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
+        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationPause;
 
         internal static Messages Of(Type t)
         {
@@ -131,6 +138,7 @@ namespace UnityEngine
                 Awake = Find(t, "Awake", 0), OnEnable = Find(t, "OnEnable", 0), Start = Find(t, "Start", 0),
                 Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), FixedUpdate = Find(t, "FixedUpdate", 0),
                 OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0),
+                OnApplicationPause = Find(t, "OnApplicationPause", 1),
             };
             cache[t] = m;
             return m;
@@ -182,10 +190,10 @@ namespace UnityEngine
             Debug.LogError(e.GetType().Name + ": " + e.Message + (stack.Length > 0 ? "\n" + stack : ""));
         }
 
-        internal static object Send(MonoBehaviour b, MethodInfo m)
+        internal static object Send(MonoBehaviour b, MethodInfo m, params object[] args)
         {
             if (m == null) return null;
-            try { return m.Invoke(b, null); }
+            try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
             catch (Exception e) { LogException(e); return null; }
         }
 
