@@ -24,6 +24,7 @@ namespace Example
             GameObject canvas = U.Ui("Canvas", (Transform)null, 1080, 1920);
             Image blood = U.Img("Blood", canvas);
             blood.enabled = false;
+            blood.color = new Color(1f, 1f, 1f, 0f);
             FollowPlayer follow = cam.AddComponent<FollowPlayer>();
             follow.blood = blood;
             VignetteAndChromaticAberration vignette = cam.AddComponent<VignetteAndChromaticAberration>();

@@ -169,8 +169,9 @@ public class Player : MonoBehaviour
             GetComponent<IA>().BotChooseDir();
         }
         if (currentDirection == -1) return;
-        // Two quick turns can leave the reverse of the last move pending: never turn back onto the trail.
-        if (lastDirection != -1 && currentDirection == (lastDirection + 2) % 4)
+        // The human's two quick turns can leave the reverse of the last move pending: never turn back
+        // onto the trail. Bots move as IA tells them.
+        if (isPlayer && lastDirection != -1 && currentDirection == (lastDirection + 2) % 4)
         {
             currentDirection = lastDirection;
         }
