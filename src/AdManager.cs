@@ -335,7 +335,7 @@ public class AdManager : MonoBehaviour
         // Clearing the timestamp lets FetchVideos request the next video at once instead of
         // waiting out the 60 second throttle.
         rewardedVideoIsFetching = 0f;
-        interstitialAdUnitsLoaded = new List<string>();
+        rewardedVideoAdUnitsLoaded = new List<string>();
 
         FetchVideos();
     }

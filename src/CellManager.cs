@@ -277,7 +277,7 @@ public class CellManager : MonoBehaviour {
 		}
 		if(dir == TOP)
 		{
-			cellId = currentCell - vCells;
+			cellId = currentCell - hCells;
 
 			if(cellId < 0 )
 			{
@@ -286,7 +286,7 @@ public class CellManager : MonoBehaviour {
 		}
 		if(dir == DOWN)
 		{
-			cellId = currentCell + vCells;
+			cellId = currentCell + hCells;
 			// An id equal to cellsList.Count passes this test, but GetCell still returns null for
 			// it.
 			if(cellId > cellsList.Count )
@@ -297,28 +297,28 @@ public class CellManager : MonoBehaviour {
 
 	
 		if( dir == TOPLEFT ){
-			cellId = currentCell - vCells - 1;
+			cellId = currentCell - hCells - 1;
 			if( cellId < 0 || (( cellId + 1) % hCells) == 0){
 				cellId = -1;
 			}
 		}
 		
 		if( dir == TOPRIGHT ){
-			cellId = currentCell - vCells + 1;
+			cellId = currentCell - hCells + 1;
 			if( cellId < 0 || cellId % hCells == 0){
 				cellId = -1;
 			}
 		}
 		
 		if( dir == DOWNLEFT ){
-			cellId = currentCell + vCells - 1;
+			cellId = currentCell + hCells - 1;
 			if( cellId > cellsList.Count || (( cellId + 1) % hCells) == 0){
 				cellId = -1;
 			}
 		}
 		
 		if( dir == DOWNRIGHT ){
-			cellId = currentCell + vCells + 1;
+			cellId = currentCell + hCells + 1;
 			if( cellId > cellsList.Count || cellId % hCells == 0){
 				cellId = -1;
 			}
@@ -872,7 +872,7 @@ public class Cell {
 
 		// The cell is removed from the previous owner's list and that owner's score is updated
 		// before ownership changes.
-		if ( owner > 0 && owner != playerId){
+		if ( owner > 0 && owner != pPlayerId){
 
 			Player oponentPlayer = GameManager.instance.GetPlayerById(owner);
 
@@ -981,11 +981,10 @@ public class Cell {
 			}
 			
 			
-			// Bot cells are darkened by 5 percent, so a channel at 1.0 becomes 0.95. The red
-			// channel is reduced by a share of green, not red.
+			// Bot cells are darkened by 5 percent, so a channel at 1.0 becomes 0.95.
 			if( tmPlayer != null && tmPlayer.isPlayer == false )
 			{
-				destinationColor = new Color( destinationColor.r - destinationColor.g*0.05f, destinationColor.g - destinationColor.g*0.05f, destinationColor.b -(destinationColor.b*0.05f), destinationColor.a);
+				destinationColor = new Color( destinationColor.r - destinationColor.r*0.05f, destinationColor.g - destinationColor.g*0.05f, destinationColor.b -(destinationColor.b*0.05f), destinationColor.a);
 			}
 
 
@@ -1022,7 +1021,7 @@ public class Cell {
 
 			if(toppPlayer != null && toppPlayer.isPlayer == false)
 			{
-				tCell.sprite.color = new Color( tCell.sprite.color.r - tCell.sprite.color.g*0.05f, tCell.sprite.color.g - tCell.sprite.color.g*0.05f, tCell.sprite.color.b -(tCell.sprite.color.b*0.05f), tCell.sprite.color.a);
+				tCell.sprite.color = new Color( tCell.sprite.color.r - tCell.sprite.color.r*0.05f, tCell.sprite.color.g - tCell.sprite.color.g*0.05f, tCell.sprite.color.b -(tCell.sprite.color.b*0.05f), tCell.sprite.color.a);
 			}
 
 		}
@@ -1071,15 +1070,15 @@ public class Cell {
 
 			if(toppPlayer != null && toppPlayer.isPlayer == false)
 			{
-				tCell.sprite.color = new Color( tCell.sprite.color.r - tCell.sprite.color.g*0.05f, tCell.sprite.color.g - tCell.sprite.color.g*0.05f, tCell.sprite.color.b -(tCell.sprite.color.b*0.05f), tCell.sprite.color.a);
+				tCell.sprite.color = new Color( tCell.sprite.color.r - tCell.sprite.color.r*0.05f, tCell.sprite.color.g - tCell.sprite.color.g*0.05f, tCell.sprite.color.b -(tCell.sprite.color.b*0.05f), tCell.sprite.color.a);
 			}
 		}
 	}
 
 	/// <summary>
 	/// Chooses a corner sprite from the captured neighbours. The loop walks dirList until it finds
-	/// a neighbour with the same owner, so scanned.Count is that neighbour's index plus one. The
-	/// loop needs at least one such neighbour. Without one, dirList is read past its end.
+	/// a neighbour with the same owner, so scanned.Count is that neighbour's index plus one. Without
+	/// one, it stops at the end of dirList and no corner is chosen.
 	/// </summary>
 	public void AssignCorner(  ) {
 		
@@ -1090,7 +1089,7 @@ public class Cell {
 		
 		bool stop = false;
 		
-		while (stop == false) {
+		while (stop == false && scanned.Count < dirList.Length) {
 			
 			Cell nextCell = CellManager.instance.GetNextCell( dirList[ scanned.Count],this.id );
 			

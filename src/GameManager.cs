@@ -666,7 +666,7 @@ public class GameManager : MonoBehaviour
                     skinName = string.Empty;
                 }
                 botGo.GetComponent<Player>().avatar = skinName;
-                nbBotsWithSkinCounter++;
+                if (skinName != string.Empty) nbBotsWithSkinCounter++;
             }
 
             botGo.GetComponent<Player>().pseudo.GetComponent<MeshRenderer>().sortingOrder = 4300;
@@ -761,9 +761,10 @@ public class GameManager : MonoBehaviour
 
                 if (todaysDate != lastDateGameWasPlayed)
                 {
-                    // Convert.ToDateTime parses with the current culture, matching
-                    // ToShortDateString. It throws if the stored string no longer parses.
-                    System.DateTime oDate = Convert.ToDateTime(lastDateGameWasPlayed);
+                    // TryParse reads with the current culture, matching ToShortDateString. A
+                    // stored date that no longer parses leaves DateTime.MinValue: a gap.
+                    System.DateTime oDate;
+                    System.DateTime.TryParse(lastDateGameWasPlayed, out oDate);
                     System.DateTime oDateExpected = oDate.AddDays(1);
 
                     if (todaysDate != oDateExpected.ToShortDateString())
@@ -1199,13 +1200,13 @@ public class GameManager : MonoBehaviour
     IEnumerator ForceEndGame(int delay, int score, int kill)
     {
         yield return new WaitForSeconds(delay);
+        Destroy(popupVictoryInstance);
         // The end is forced only if the flag is still set and the player has not died in the
         // 3-second wait. Diamond drops are suppressed for this death.
         if (gameWillEnd)
         {
             if (CellManager.instance.mainPlayer != null && !CellManager.instance.mainPlayer.GetComponent<Player>().died)
             {
-                Destroy(popupVictoryInstance);
                 CellManager.instance.mainPlayer.GetComponent<Player>().shouldSpawnDiamond = false;
                 CellManager.instance.mainPlayer.GetComponent<Player>().ProceedToDeath(true);
             }

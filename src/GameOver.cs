@@ -79,15 +79,15 @@ public class GameOver : MonoBehaviour
         int lastMultiplier = 0;
 
         // Builds the reel of 40 values shown by the animation; a value equal to the last one is
-        // still added before redrawing, so the list can hold repeats and exceed 40 entries.
+        // redrawn, so no value follows itself.
         for (int i = 0; i < 40; ++i)
         {
             int newMultiplier;
             do
             {
                 newMultiplier = GameManager.instance.DrawMultiplier();
-                multipliers.Add(newMultiplier);
             } while (newMultiplier == lastMultiplier);
+            multipliers.Add(newMultiplier);
 
             lastMultiplier = newMultiplier;
         }
@@ -331,7 +331,8 @@ public class GameOver : MonoBehaviour
         }
         UIManager.instance.UpdateCoinsCounter();
         // Reports the coins actually gained, including the multiplier.
-        QuestManager.instance.AddData("GameEndCoins", target - start);
+        if (QuestManager.instance)
+            QuestManager.instance.AddData("GameEndCoins", target - start);
     }
 
     public void PlayReturnToMenuAnimation()

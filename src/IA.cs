@@ -55,7 +55,8 @@ public class IA : MonoBehaviour
         {
             Cell next = ChooseDirection(destination);
             CheckForScuicide(next);
-            CheckForFriends(next);
+            // The cell ahead again, as CheckForScuicide may have turned the bot.
+            CheckForFriends(CellManager.GetInstance().GetNextCell(player.currentDirection, currentCellId));
         }
         else if(player.currentDirection == -1)
         {
@@ -478,6 +479,8 @@ public class IA : MonoBehaviour
                                     next = CellManager.GetInstance().GetNextCell(player.currentDirection, currentCellId);
                                     ++i;
                                 } while (next != null && (next.playerId > 0 && !next.captured && i < 10));
+                                // The new heading must not lead into its own trail or a wall either.
+                                CheckForScuicide(next);
 
                                 botObjectiveStartCell = null;
                                 botObjectiveMiddleCell = null;

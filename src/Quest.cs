@@ -91,7 +91,8 @@ public class Quest : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears flags and data for this sId and its keys so a redrawn quest starts fresh.
+	/// Clears flags and data for this sId and its keys so a redrawn quest starts fresh; keys that
+	/// the other current quests use are kept.
 	/// </summary>
 	public void Activate()
     {
@@ -112,6 +113,9 @@ public class Quest : MonoBehaviour
 
 		foreach(string key in keysToUse){
 			
+			// A key that another current quest counts on keeps its progress.
+			if (QuestManager.instance.IsKeyUsedByCurrentQuests(key)) continue;
+
 			QuestManager.instance.ReinitPersistantCounter(key);
 			
 			QuestManager.instance.DeleteData(key);

@@ -47,8 +47,8 @@ public class QuestManager : MonoBehaviour {
 
 	}
 	/// <summary>
-	/// Runs once per session; below 50 games played the mission panel stays hidden and no slots are
-	/// built.
+	/// Builds the slots once per session; below 50 games played the mission panel stays hidden and
+	/// no slots are built. Later calls show the panel again if it was hidden, with fresh quests.
 	/// </summary>
 	public void Initialisation(){
 		if (GameManager.instance.nbParties < 50) {
@@ -56,6 +56,10 @@ public class QuestManager : MonoBehaviour {
 			return;
 		}
 		if (initialised) {
+			if (!missionContainer.activeSelf) {
+				missionContainer.SetActive(true);
+				UpdateQuestsDatas();
+			}
 			return;
 		}
 		initialised = true;
@@ -108,6 +112,14 @@ public class QuestManager : MonoBehaviour {
 	private bool ShouldLogData(string key)
 	{
 		return keyUsed.Contains(key);
+	}
+
+	/// <summary>
+	/// True when one of the current quests counts on key.
+	/// </summary>
+	public bool IsKeyUsedByCurrentQuests(string key)
+	{
+		return currentQuests.Exists(quest => quest.keysToUse.Contains(key));
 	}
 
 	/// <summary>

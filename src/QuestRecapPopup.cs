@@ -23,7 +23,8 @@ public class QuestRecapPopup : MonoBehaviour {
 			Quest quest = QuestManager.instance.GetQuest(i);
 			if (quest == null || quest.isAlreadyValidated()) 
 			{
-				slots[questId].slot.SetActive(false);
+				// Filled cards close up, so each skipped quest hides one of the last slots.
+				slots[slots.Length - 1 - (i - questId)].slot.SetActive(false);
 			} 
 			else 
 			{

@@ -137,7 +137,9 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     private void InitAudioSources()
     {
+        foreach (AudioSource source in m_sources) Destroy(source);
         m_sources.Clear();
+        m_indexNextSource = 0;
 
         for (int i = 0; i < m_nbMaxAudioSources; i++)
         {
@@ -219,9 +221,6 @@ public class SoundManager : MonoBehaviour
 
         if (audioSource != null)
         {
-            // Apply the clip to the source.
-            audioSource.clip = clip;
-
             if (parameters == null)
             {
                 parameters = defaultParameters;
@@ -238,6 +237,9 @@ public class SoundManager : MonoBehaviour
                     }
                 }
             }
+
+            // Apply the clip to the source.
+            audioSource.clip = clip;
 
             audioSource.loop = parameters.loop;
             audioSource.volume = parameters.volume;

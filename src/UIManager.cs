@@ -55,6 +55,7 @@ public class UIManager : MonoBehaviour {
     public GameObject rater;
     
     public GameObject multiplierPopup;
+    private Coroutine multiplierHideCoroutine;
 
     public InventoryController currentInventory;
 
@@ -172,8 +173,9 @@ public class UIManager : MonoBehaviour {
 
             if (QuestManager.instance.HasQuestsToReward())
             {
-                // This toggles the panel. It opens here because the menu is shown with the panel
-                // closed, and opening it unlocks the pending rewards.
+                // This toggles the panel, so a panel left open is closed first; opening it
+                // unlocks the pending rewards.
+                if (missionOpened) instance.OpenCloseMission();
                 instance.OpenCloseMission();
             }
         }
@@ -386,7 +388,7 @@ public class UIManager : MonoBehaviour {
     
     public void ShowBoutique()
     {
-        // Reuses the existing shop popup if it has not been destroyed yet.
+        // Reuses the shop popup while it is open; a closed one is left to its delayed destroy.
         if (boutiquePopup == null)
         {
             boutiquePopup = Instantiate(boutiquePopupPrefab, Vector3.zero, Quaternion.identity, Canvas.transform);
@@ -410,6 +412,7 @@ public class UIManager : MonoBehaviour {
         boutiquePopup.GetComponent<Animator>().SetBool("open", false);
         // The 0.2 s delay lets the close animation play before the popup is destroyed.
         GameObject.Destroy(boutiquePopup, 0.2f);
+        boutiquePopup = null;
         SoundManager.Instance.Play(PaperSoundsEnum.interface_closemenu, null);
     }
 
@@ -558,14 +561,14 @@ public class UIManager : MonoBehaviour {
         multiplierPopup.SetActive(true);
         multiplierPopup.GetComponent<Animator>().SetTrigger("Open");
         // The popup stays for 3 s, then plays its close animation for 2 s before being
-        // deactivated, 5 s in all.
-        StartCoroutine(AutoHideMultiplierPopup());
+        // deactivated, 5 s in all. An earlier showing's countdown is stopped first.
+        if (multiplierHideCoroutine != null) StopCoroutine(multiplierHideCoroutine);
+        multiplierHideCoroutine = StartCoroutine(AutoHideMultiplierPopup());
     }
     
     public void ForceHideMultiplierPopup()
     {
-        // Deactivating the popup does not stop a pending AutoHideMultiplierPopup, which still
-        // fires its steps later.
+        if (multiplierHideCoroutine != null) StopCoroutine(multiplierHideCoroutine);
         multiplierPopup.SetActive(false);
     }
     

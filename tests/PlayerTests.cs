@@ -113,6 +113,32 @@ public class PlayerTests
         });
     }
 
+    /// <summary>
+    /// A captured cell leaves its former owner's land and score, even inside that land; a lone
+    /// captured cell, with no neighbour of its owner, takes no corner.
+    /// </summary>
+    [Fact]
+    public void ACaptureTakesTheCellFromItsOwnerAndALoneCellTakesNoCorner()
+    {
+        Session.Play(() =>
+        {
+            StartRound();
+            FreezeBots();
+            Player h = Human;
+            Player bot = Bots[0];
+            int cells = bot.ownedCells.Count;
+            Cell inner = bot.ownedCells.First(c => c.playerId == bot.playerId);
+            inner.Capture(h.playerId, h.color);
+            Assert.DoesNotContain(inner, bot.ownedCells);
+            Assert.Equal(cells - 1, bot.score);
+
+            Cell lone = CellManager.instance.cellsList.First(c => !c.isWall && CellManager.instance.GetCellsInArea(c.id, 1).All(id => CellManager.instance.GetCell(id).owner == 0));
+            lone.Capture(h.playerId, h.color);
+            lone.AssignCorner();
+            Assert.Equal(-1, lone.tile.topCellId);
+        });
+    }
+
     [Fact]
     public void CuttingABotsTrailKillsItAndCountsTheKill()
     {

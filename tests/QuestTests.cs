@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class QuestTests
 {
@@ -50,6 +51,11 @@ public class QuestTests
                 Assert.Equal(Index(quest.GetType()), saved[i]);
                 Assert.Contains(quest.GetDescription() + " | 0/" + quest.GetObjectiveForDisplay() + " | " + quest.reward, Slot(i));
             }
+
+            Q.ToggleEnable(false);
+            Assert.False(Session.Find("Mission").activeSelf);
+            Q.ToggleEnable(true);
+            Assert.True(Session.Find("Mission").activeInHierarchy);
         });
     }
 
@@ -65,12 +71,14 @@ public class QuestTests
             Session.ToMenu(3);
             Enable(typeof(QuestKillNickname), typeof(QuestBeatHighScore), typeof(QuestKillXPlayer));
             Assert.Contains("Play as Bob | 0/1 | 200", Slot(0));
+            PlayerPrefs.SetString("LastDayPlayed", "not a date");
             Session.Run("type Nickname Bob", "call GameManager GameManager.StartGame", "wait 0.2");
             string recap = Session.Run("print \"Quest recap popup(Clone)\"");
             Assert.Contains("(active): Play as Bob | Beat your high score | Kill 5 players", recap);
 
             Session.Run("swipe 0 100", "wait 12");
             Assert.Contains("(active)", Session.Run("print GameOverPanel"));
+            Assert.Equal(DateTime.Now.ToShortDateString(), PlayerPrefs.GetString("LastDayPlayed"));
             Assert.Throws<Exception>(() => Session.Find("Quest recap popup(Clone)"));
             Session.Run("tap", "wait 0.1");
             Assert.Equal("Quest valid popup(Clone) (active): Play as Bob", Session.Run("print \"Quest valid popup(Clone)\"").Trim());
@@ -84,6 +92,9 @@ public class QuestTests
             Assert.Equal(coins + 300, GameManager.instance.coins);
             Assert.True(Session.Find("QuestSlot0/Quest slot(Clone)/Tick").activeSelf);
             Assert.Throws<Exception>(() => Session.Find("Quest valid popup(Clone)"));
+
+            Session.Run("call GameManager GameManager.StartGame", "wait 0.2");
+            Assert.Equal("Quest recap popup(Clone) (active): Kill 5 players", Session.Run("print \"Quest recap popup(Clone)\"").Trim());
         });
     }
 
@@ -121,6 +132,17 @@ public class QuestTests
             Assert.IsNotType<QuestKillNickname>(Q.GetQuest(2));
             Assert.Equal("1", Session.Run("print MissionNew/Text").Trim());
             Assert.Equal(Index(Q.GetQuest(2).GetType()), PlayerPrefs.GetInt("Saved_currentQuest_2"));
+
+            // The quest drawn next is another objective of the kill quest, which shares its counter.
+            Q.IncrementPersistantCounter("kills", 3);
+            GameObject tenKills = Object.Instantiate(Q.questPrefabs[Index(typeof(QuestKillXPlayer))]);
+            tenKills.GetComponent<Quest>().objective = 10;
+            for (int i = 0; i < Q.questPrefabs.Count; i++) if (i != PlayerPrefs.GetInt("Saved_currentQuest_1")) Q.questPrefabs[i] = tenKills;
+            PlayerPrefs.SetString(Q.GetQuest(0).sId + "_validated", yesterday);
+            PlayerPrefs.SetInt(Q.GetQuest(0).sId + "_rewarded", 1);
+            Q.UpdateQuestsDatas();
+            Assert.Equal("QuestKillXPlayer10", Q.GetQuest(2).sId);
+            Assert.Equal(3, Q.GetPersistantCounter("kills"));
         });
     }
 

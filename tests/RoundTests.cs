@@ -42,7 +42,7 @@ public class RoundTests
     {
         Session.Play(() =>
         {
-            StartRound();
+            StartRound(3);
             FreezeBots();
             Go(2, 12); Go(3, 30); Go(0, 12); Go(1, 29);
             Assert.True(GameManager.ScoreIntToPercent(Human.score) >= 5);
@@ -70,8 +70,11 @@ public class RoundTests
             Session.Run("call GameManager GameManager.UpdateScore");
             Transform victory = GameObject.Find("Victory(Clone)").transform;
             Assert.Equal(1f, victory.localPosition.z);
+            Session.Run("wait 0.02");
+            float y = victory.position.y;
             Session.Run("wait 1");
             Assert.NotEqual(0f, victory.localPosition.y);
+            Assert.InRange(victory.position.y, y - 0.2f, y + 0.2f);
             Session.Run("wait 1.9");
             Assert.NotNull(CellManager.instance.mainPlayer);
             Session.Run("wait 0.2");
@@ -120,8 +123,10 @@ public class RoundTests
             Session.Run("tap", "wait 2", "call GameManager GameManager.StartGame", "wait 0.05");
             Assert.True(Active("ExtraLifePopup"));
             Assert.Null(CellManager.instance.mainPlayer);
+            Assert.True(AdManager.instance.HasIntersitialReady());
             Session.Run("call AdManager AdManager.ShowRewardedVideo", "wait 0.05");
             Assert.True(GameManager.instance.extralife);
+            Assert.True(AdManager.instance.HasIntersitialReady());
             Assert.True(Active("Menu"));
             Session.Run("call GameManager GameManager.StartGame", "wait 0.05");
             Assert.False(Active("ExtraLifePopup"));

@@ -99,6 +99,11 @@ public class ServiceTests
             Session.Run("call Rater(Clone) Rater.Close", "wait 0.1");
             Assert.True(GameManager.instance.ShouldShowRater());
 
+            // Shown again after the grey background closed it: five fresh stars.
+            OpenRaterAfter31Games();
+            Session.Run("call \"Rater popup\" UIRater.Close", "call GameManager GameManager.OpenRating", "wait 0.1");
+            Assert.Equal(5, Session.Find("Stars").GetComponentsInChildren<Star>(true).Length);
+
             OpenRaterAfter31Games();
             ClickStar(3);
             Session.Run("call \"Review popup\" Review.ShowInput");

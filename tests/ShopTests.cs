@@ -83,7 +83,7 @@ public class ShopTests
 
     /// <summary>
     /// Restore runs only on Apple builds: on the stand-in's Android it is refused, as an iPhone
-    /// build it asks the store, which has nothing to give back.
+    /// build it shows and asks the store, which has nothing to give back.
     /// </summary>
     [Fact]
     public void RestoreAsksTheStoreOnlyOnApplePlatforms()
@@ -95,6 +95,8 @@ public class ShopTests
             Application.platform = RuntimePlatform.IPhonePlayer;
             try
             {
+                Session.Run("call \"Boutique popup(Clone)/Close\" BoutiqueManager.Dismissed", "wait 0.3", "call UIManager UIManager.ShowBoutique", "wait 0.1");
+                Assert.True(Session.Find("Restore").activeSelf);
                 string log = Session.Logged(() => Session.Run("call Restore BoutiqueManager.Restore", "wait 0.1"));
                 Assert.Contains("RestorePurchases started", log);
                 Assert.Contains("RestorePurchases continuing: True", log);

@@ -47,7 +47,10 @@ namespace Dalmevan
 
 			float y = starHeight/4f;
 			
-			// Each call appends five new stars. TurnOnStarsTo addresses only indices 0-4.
+			// Each call replaces the stars of an earlier showing, so TurnOnStarsTo's indices 0-4
+			// are the five shown.
+			foreach (Star old in stars) Destroy(old.gameObject);
+			stars.Clear();
 			for (int i = 0; i < 5; i++)
 			{
 				float x = startPos + i * starWidth;
