@@ -128,17 +128,17 @@ public class CellManager : MonoBehaviour {
 			// First row: wall pieces go above the row, plus the two top corner pieces.
 			if (i < hCells){
 
-				GameObject _newInstance6 = (GameObject)Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y + cellsHeight, currentPosition.z), Quaternion.identity);
+				GameObject _newInstance6 = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y + cellsHeight, currentPosition.z), Quaternion.identity);
 				_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				if( i == 0 )
 				{
-					 _newInstance6 = (GameObject)Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
+					 _newInstance6 = Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
 					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 				if(i == (hCells - 1 ))
 				{
-					_newInstance6 = (GameObject)Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
+					_newInstance6 = Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
 					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 
@@ -146,18 +146,18 @@ public class CellManager : MonoBehaviour {
 			// Last row: wall pieces go below the row, plus the two bottom corner pieces.
 			if( i >= (totalCell - hCells) ){
 
-				GameObject _newInstance6 = (GameObject)Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y - cellsHeight , currentPosition.z), Quaternion.identity);
+				GameObject _newInstance6 = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y - cellsHeight , currentPosition.z), Quaternion.identity);
 				_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				if(i == (totalCell - 1 ))
 				{
-					_newInstance6 = (GameObject)Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
+					_newInstance6 = Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
 					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 
 				if(i % hCells == 0)
 				{
-					_newInstance6 = (GameObject)Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x  - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
+					_newInstance6 = Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x  - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
 					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 				
@@ -168,7 +168,7 @@ public class CellManager : MonoBehaviour {
 			if (((i +1) % hCells) == 0) { 
 				
 
-				GameObject _newInstance2 = (GameObject)Instantiate (wallPrefab,	new Vector3(currentPosition.x + (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
+				GameObject _newInstance2 = Instantiate (wallPrefab,	new Vector3(currentPosition.x + (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
 				_newInstance2.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				
@@ -176,7 +176,7 @@ public class CellManager : MonoBehaviour {
 			if((i % hCells) == 0){
 				
 				
-				GameObject _newInstance4 = (GameObject)Instantiate (wallPrefab,	new Vector3(currentPosition.x - (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
+				GameObject _newInstance4 = Instantiate (wallPrefab,	new Vector3(currentPosition.x - (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
 				_newInstance4.transform.parent = GameObject.Find ("TileContainer").transform;
 			}
 		
@@ -783,7 +783,7 @@ public class Cell {
 	public void DrawSprite(){
 
 
-		prefabInstance =   (GameObject)UnityEngine.Object.Instantiate (prefab,	new Vector3(position.x,position.y , -1), Quaternion.identity);
+		prefabInstance =   UnityEngine.Object.Instantiate (prefab,	new Vector3(position.x,position.y , -1), Quaternion.identity);
 
 		tile  = prefabInstance.GetComponent<Tile>();
 
