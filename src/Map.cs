@@ -56,7 +56,7 @@ public class Map : MonoBehaviour
 
         // Row-major order with 80 cells per row. For example, cellId 165 gives x 5, y 2.
         cc.x = cellID % hCells;
-        cc.y = (int)(cellID / hCells);
+        cc.y = cellID / hCells;
 
         return cc;
     }
