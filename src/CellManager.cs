@@ -363,13 +363,13 @@ public class CellManager : MonoBehaviour {
 	public int GetBaseDir (Trail tail, int playerId) {
 		
 				int totalLeft = 0;
-				int totalLeftSec = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.GetComponent<Trail>().relativeLeft, totalLeft);
+				int totalLeftSec = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeLeft, totalLeft);
 				
 
 		
 
 				totalLeft = 0;
-				int totalRight = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.GetComponent<Trail>().relativeRight, totalLeft);
+				int totalRight = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeRight, totalLeft);
 				
 		
 		
@@ -379,8 +379,8 @@ public class CellManager : MonoBehaviour {
 				// result is -1.
 				if (totalLeftSec == 0 && totalRight == 0) {
 					
-					bool foundR = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.GetComponent<Trail>().relativeRight);
-					bool foundL = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.GetComponent<Trail>().relativeLeft);
+					bool foundR = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeRight);
+					bool foundL = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeLeft);
 
 					if(foundR && !foundL) return RIGHT;
 					if(foundL && !foundR) return LEFT;
