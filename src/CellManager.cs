@@ -362,14 +362,12 @@ public class CellManager : MonoBehaviour {
 	/// </summary>
 	public int GetBaseDir (Trail tail, int playerId) {
 		
-				int totalLeft = 0;
-				int totalLeftSec = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeLeft, totalLeft);
+				int totalLeft = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeLeft, 0);
 				
 
 		
 
-				totalLeft = 0;
-				int totalRight = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeRight, totalLeft);
+				int totalRight = GetBaseDirRecursive (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeRight, 0);
 				
 		
 		
@@ -377,7 +375,7 @@ public class CellManager : MonoBehaviour {
 				// With no crossings on either side, the fallback is a side whose ray reaches one
 				// of the player's own captured cells. When both sides or neither side do, the
 				// result is -1.
-				if (totalLeftSec == 0 && totalRight == 0) {
+				if (totalLeft == 0 && totalRight == 0) {
 					
 					bool foundR = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeRight);
 					bool foundL = GetBaseDirRecursive2 (	GetCell(tail.currentCellId),GetCell(tail.currentCellId), playerId, tail.relativeLeft);
@@ -388,7 +386,7 @@ public class CellManager : MonoBehaviour {
 					return -1;
 					
 				}
-				if (totalLeftSec % 2 != 0) {
+				if (totalLeft % 2 != 0) {
 					
 					return LEFT;
 				}
