@@ -121,8 +121,6 @@ public class CellManager : MonoBehaviour {
 				currentPosition = new Vector3( backToTop.x, (currentPosition.y - cellsHeight),currentPosition.z );
 				
 			}
-			Color mColor;
-			mColor = Color.gray;
 			
 
 			// First row: wall pieces go above the row, plus the two top corner pieces.
@@ -439,7 +437,6 @@ public class CellManager : MonoBehaviour {
 
 		if( cell == null ) return false;
 		
-		bool found = false;
 
 		if( cell.captured && cell.owner == playerId){
 			return true;
@@ -447,9 +444,8 @@ public class CellManager : MonoBehaviour {
 
 		Cell nextCellB = GetNextCell (dir, cell.id);
 
-		found = GetBaseDirRecursive2 (	startCell,nextCellB, playerId, dir); 
+		return GetBaseDirRecursive2 (	startCell,nextCellB, playerId, dir); 
 		
-		return found;
 	}
 
 	/// <summary>
@@ -466,10 +462,8 @@ public class CellManager : MonoBehaviour {
 
 		bool isExit  = ScanForExitFromCellRecursive (cell,playerId,tailDir);
 
-		Player funcPlayer = null;
-		List<Player> playerList = GameManager.instance.GetPlayers ();
 		
-		funcPlayer = GameManager.instance.GetPlayerById (playerId);
+		Player funcPlayer = GameManager.instance.GetPlayerById (playerId);
 
 		List<int> scannedCellsForPlayer = (List<int>) scannedCells[playerId];
 
