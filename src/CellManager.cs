@@ -921,7 +921,7 @@ public class Cell {
 
 		Cell nCell = CellManager.instance.GetNextCell (CellManager.DOWN, this.id);
 			
-			if(nCell != null && nCell != null && !nCell.captured && !nCell.isWall)
+			if(nCell != null && !nCell.captured && !nCell.isWall)
 
 			{
 				
