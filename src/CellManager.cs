@@ -126,37 +126,37 @@ public class CellManager : MonoBehaviour {
 			// First row: wall pieces go above the row, plus the two top corner pieces.
 			if (i < hCells){
 
-				GameObject _newInstance6 = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y + cellsHeight, currentPosition.z), Quaternion.identity);
-				_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+				GameObject wallPiece = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y + cellsHeight, currentPosition.z), Quaternion.identity);
+				wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				if( i == 0 )
 				{
-					 _newInstance6 = Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
-					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+					 wallPiece = Instantiate (wallPrefab,	new Vector3(wallPiece.transform.position.x - cellsHeight,wallPiece.transform.position.y, currentPosition.z), Quaternion.identity);
+					wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 				if(i == (hCells - 1 ))
 				{
-					_newInstance6 = Instantiate (wallPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
-					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+					wallPiece = Instantiate (wallPrefab,	new Vector3(wallPiece.transform.position.x + cellsHeight ,wallPiece.transform.position.y, currentPosition.z), Quaternion.identity);
+					wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 
 			}
 			// Last row: wall pieces go below the row, plus the two bottom corner pieces.
 			if( i >= (totalCell - hCells) ){
 
-				GameObject _newInstance6 = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y - cellsHeight , currentPosition.z), Quaternion.identity);
-				_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+				GameObject wallPiece = Instantiate (wallTBPrefab,	new Vector3(currentPosition.x,currentPosition.y - cellsHeight , currentPosition.z), Quaternion.identity);
+				wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				if(i == (totalCell - 1 ))
 				{
-					_newInstance6 = Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x + cellsHeight ,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
-					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+					wallPiece = Instantiate (wallTBPrefab,	new Vector3(wallPiece.transform.position.x + cellsHeight ,wallPiece.transform.position.y, currentPosition.z), Quaternion.identity);
+					wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 
 				if(i % hCells == 0)
 				{
-					_newInstance6 = Instantiate (wallTBPrefab,	new Vector3(_newInstance6.transform.position.x  - cellsHeight,_newInstance6.transform.position.y, currentPosition.z), Quaternion.identity);
-					_newInstance6.transform.parent = GameObject.Find ("TileContainer").transform;
+					wallPiece = Instantiate (wallTBPrefab,	new Vector3(wallPiece.transform.position.x  - cellsHeight,wallPiece.transform.position.y, currentPosition.z), Quaternion.identity);
+					wallPiece.transform.parent = GameObject.Find ("TileContainer").transform;
 				}
 				
 			}
@@ -166,16 +166,16 @@ public class CellManager : MonoBehaviour {
 			if (((i +1) % hCells) == 0) { 
 				
 
-				GameObject _newInstance2 = Instantiate (wallPrefab,	new Vector3(currentPosition.x + (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
-				_newInstance2.transform.parent = GameObject.Find ("TileContainer").transform;
+				GameObject rightWall = Instantiate (wallPrefab,	new Vector3(currentPosition.x + (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
+				rightWall.transform.parent = GameObject.Find ("TileContainer").transform;
 
 				
 			}
 			if((i % hCells) == 0){
 				
 				
-				GameObject _newInstance4 = Instantiate (wallPrefab,	new Vector3(currentPosition.x - (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
-				_newInstance4.transform.parent = GameObject.Find ("TileContainer").transform;
+				GameObject leftWall = Instantiate (wallPrefab,	new Vector3(currentPosition.x - (cellsWidth) ,currentPosition.y,currentPosition.z), Quaternion.identity);
+				leftWall.transform.parent = GameObject.Find ("TileContainer").transform;
 			}
 		
 		
