@@ -587,7 +587,7 @@ public class CellManager : MonoBehaviour {
 		}
 
 
-		int [] tmList = new int [] {DOWN,LEFT,RIGHT,TOP,TOPLEFT,TOPRIGHT,DOWNLEFT,DOWNRIGHT};
+		int [] dirList = new int [] {DOWN,LEFT,RIGHT,TOP,TOPLEFT,TOPRIGHT,DOWNLEFT,DOWNRIGHT};
 
 
 		Player p = GameManager.instance.GetPlayerById (playerId);
@@ -611,7 +611,7 @@ public class CellManager : MonoBehaviour {
 
 		
 		
-		foreach (int dir in tmList) {
+		foreach (int dir in dirList) {
 			
 			Cell nextCell = GetNextCell(dir,cell.id);
 
