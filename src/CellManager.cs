@@ -917,7 +917,7 @@ public class Cell {
 	public void AssignBottomborder()
 	{
 
-		Player tmPlayer = GameManager.instance.GetPlayerById(owner);
+		Player ownerPlayer = GameManager.instance.GetPlayerById(owner);
 
 		Cell nCell = CellManager.instance.GetNextCell (CellManager.DOWN, this.id);
 			
@@ -934,15 +934,15 @@ public class Cell {
 					
 					sprite.sortingOrder    = 3201;
 					
-					if( tmPlayer != null && tmPlayer.avatar != string.Empty ){
+					if( ownerPlayer != null && ownerPlayer.avatar != string.Empty ){
 						
 
-						sprite.sprite = AvatarController.instance.GetTileBordure(tmPlayer.avatar);
+						sprite.sprite = AvatarController.instance.GetTileBordure(ownerPlayer.avatar);
 						
 						destinationColor = Color.white;
 
 
-						sprite.sortingOrder    = 3101 + AvatarController.instance.GetIndexForName(tmPlayer.avatar);
+						sprite.sortingOrder    = 3101 + AvatarController.instance.GetIndexForName(ownerPlayer.avatar);
 						
 					}
 				}
@@ -955,16 +955,16 @@ public class Cell {
 				destinationColor = cellColor;
 				isBorder = false;
 
-				if( tmPlayer != null && tmPlayer.avatar != string.Empty ){
+				if( ownerPlayer != null && ownerPlayer.avatar != string.Empty ){
 					
 					
 					
-					sprite.sprite = AvatarController.instance.GetTile(tmPlayer.avatar);
+					sprite.sprite = AvatarController.instance.GetTile(ownerPlayer.avatar);
 
 					destinationColor = Color.white;
 
 
-					sprite.sortingOrder    = 3102 + AvatarController.instance.GetIndexForName(tmPlayer.avatar);
+					sprite.sortingOrder    = 3102 + AvatarController.instance.GetIndexForName(ownerPlayer.avatar);
 					
 
 					
@@ -974,7 +974,7 @@ public class Cell {
 			
 			
 			// Bot cells are darkened by 5 percent, so a channel at 1.0 becomes 0.95.
-			if( tmPlayer != null && tmPlayer.isPlayer == false )
+			if( ownerPlayer != null && ownerPlayer.isPlayer == false )
 			{
 				destinationColor = new Color( destinationColor.r - destinationColor.r*0.05f, destinationColor.g - destinationColor.g*0.05f, destinationColor.b -(destinationColor.b*0.05f), destinationColor.a);
 			}
