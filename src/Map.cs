@@ -14,17 +14,17 @@ public class Map : MonoBehaviour
     {
         var mode = ModeManager.GetMode();
 
-        if (mode == 0)
+        if (mode == ModeManager.NORMAL_MODE)
         {
             return false;
         }
 
-        if (mode == 1)
+        if (mode == ModeManager.HARD_MODE)
         {
             if (levelBitmapHard == null)
                 levelBitmapHard = Resources.Load("image") as Texture2D;
         }
-        else if (mode == 2)
+        else if (mode == ModeManager.INSANE_MODE)
         {
             if (levelBitmapInsane == null)
                 levelBitmapInsane = Resources.Load("insane") as Texture2D;
@@ -38,12 +38,12 @@ public class Map : MonoBehaviour
 
     private static bool isWhitePixel(CellCoord cellCoord, int mode)
     {
-        if (mode == 0 || mode > 2)
+        if (mode == ModeManager.NORMAL_MODE || mode > ModeManager.INSANE_MODE)
         {
             return false;
         }
 
-        var tex = (mode == 1 ? levelBitmapHard : levelBitmapInsane);
+        var tex = (mode == ModeManager.HARD_MODE ? levelBitmapHard : levelBitmapInsane);
         // Rows are flipped, so cell row 0 maps to pixel row 79. Any nonzero grayscale counts as a
         // wall.
         float pixelVal = tex.GetPixel(cellCoord.x, hCells - 1 - cellCoord.y).grayscale; 
