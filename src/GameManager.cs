@@ -370,12 +370,12 @@ public class GameManager : MonoBehaviour
         SoundManager.Instance.Play(PaperSoundsEnum.interface_startgame);
 
         // Modes 1 and 2 never show the extra-life offer at game start.
-        if (rewardedVideoMode == 1)
+        if (rewardedVideoMode == RewardedVideoMode.extraLife)
         {
             SpawnPlayer();
             return;
         }
-        else if (rewardedVideoMode == 2)
+        else if (rewardedVideoMode == RewardedVideoMode.instantExtraLife)
         {
             SpawnPlayer();
             return;
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void CancelRewardedVideoPopup ()
     {
-        if (rewardedVideoMode == 2)
+        if (rewardedVideoMode == RewardedVideoMode.instantExtraLife)
         {
             UIManager.instance.HideExtraLifeScreen();
             if( CellManager.instance.mainPlayer != null)
@@ -1241,7 +1241,7 @@ public class GameManager : MonoBehaviour
 
         if (nickname == "RewardMode2")
         {
-            rewardedVideoMode = 2;
+            rewardedVideoMode = RewardedVideoMode.instantExtraLife;
         }
 
         if (nickname == "MoneyMoneyMoneyMustBeFunny")
