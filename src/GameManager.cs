@@ -94,7 +94,6 @@ public class GameManager : MonoBehaviour
     {
         GameManager.instance = this;
         rewardedVideoMode = 0;
-        var today = System.DateTime.UtcNow;
 
         // Every Chinese variant maps to one "Chinese" language. Any language not listed falls back
         // to English.

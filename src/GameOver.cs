@@ -268,7 +268,6 @@ public class GameOver : MonoBehaviour
 
         // Score points are percentages : adapt it to the bar anchor palette
         scoreText.text = score + "%";
-        float width = 346.7f * (percentScore / 100);
         float scaleBar = percentScore / 100;
         // The bar scale never goes below 0.03, so a score of 0% still shows a sliver.
         scaleBar = Mathf.Max(0.03f, scaleBar);
