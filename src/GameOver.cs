@@ -160,7 +160,7 @@ public class GameOver : MonoBehaviour
                 delay = 0.03f;
             }
             // With 40 entries: 0.03s from entry 21, 0.05s from entry 26, 0.08s from entry 38.
-            if (cpt >= 2 * ((int)(nbMultipliers / 3)))
+            if (cpt >= 2 * (nbMultipliers / 3))
             {
                 delay = 0.05f;
             }
