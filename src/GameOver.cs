@@ -290,8 +290,8 @@ public class GameOver : MonoBehaviour
                 SoundManager.Instance.Stop(PaperSoundsEnum.interface_barfill);
             });
 
-        scoreBar.transform.gameObject.GetComponent<Image>().color = highScoreInGameBar.color;
-        scoreBar.transform.gameObject.GetComponent<Image>().sprite = highScoreInGameBar.sprite;
+        scoreBar.GetComponent<Image>().color = highScoreInGameBar.color;
+        scoreBar.GetComponent<Image>().sprite = highScoreInGameBar.sprite;
 
 
         // Coins are credited here, so calling Show twice credits twice.
