@@ -318,8 +318,7 @@ public class GameManager : MonoBehaviour
         // Score is a cell count. It is turned into a percentage of the playable cells (grid minus
         // inner walls), floored to two decimals. Example: a 100x100 grid with no walls and a score
         // of 1234 gives 12.34.
-        float percent = Mathf.Floor(f / (CellManager.instance.hCells * CellManager.instance.vCells - CellManager.instance.nbInnerWalls) * 10000) / 100;
-        return percent;
+        return Mathf.Floor(f / (CellManager.instance.hCells * CellManager.instance.vCells - CellManager.instance.nbInnerWalls) * 10000) / 100;
     }
 
     public int GetControl()
