@@ -211,18 +211,16 @@ public class IA : MonoBehaviour
                         if (!nextCell.captured) { tmp = true; break; }
                     }
                 }
-                // Despite the names, distY holds the X gap and goes into maxDistX; the other axis
-                // is swapped the same way.
-                float distY = Mathf.Abs(botObjectiveMiddleCell.position.x - c.position.x);
-                float distX = Mathf.Abs(botObjectiveMiddleCell.position.y - c.position.y);
+                float distX = Mathf.Abs(botObjectiveMiddleCell.position.x - c.position.x);
+                float distY = Mathf.Abs(botObjectiveMiddleCell.position.y - c.position.y);
 
-                if (distY > maxDistX)
+                if (distX > maxDistX)
                 {
-                    maxDistX = distY;
+                    maxDistX = distX;
                 }
-                if (distX > maxDistY)
+                if (distY > maxDistY)
                 {
-                    maxDistY = distX;
+                    maxDistY = distY;
                 }
 
                 if (tmp) { cells.Add(c); }
