@@ -118,16 +118,16 @@ public class IA : MonoBehaviour
             if (c.owner == playerId && c.captured)
             {
                 int[] dir = { (int)DIRECTION.DIR_UP, (int)DIRECTION.DIR_LEFT, (int)DIRECTION.DIR_RIGHT, (int)DIRECTION.DIR_DOWN };
-                bool tmp = false;
-                foreach (int dirifck in dir)
+                bool isBorder = false;
+                foreach (int direction in dir)
                 {
-                    Cell nextCell = CellManager.instance.GetNextCell(dirifck, c.id);
+                    Cell nextCell = CellManager.instance.GetNextCell(direction, c.id);
                     if (nextCell != null)
                     {
-                        if (!nextCell.captured) { tmp = true; break; }
+                        if (!nextCell.captured) { isBorder = true; break; }
                     }
                 }
-                if (tmp) { cells.Add(c); }
+                if (isBorder) { cells.Add(c); }
             }
         }
         if(cells.Count > 0)
@@ -202,13 +202,13 @@ public class IA : MonoBehaviour
             if (c.owner == playerId && c.captured)
             {
                 int[] dir = { (int)DIRECTION.DIR_UP, (int)DIRECTION.DIR_LEFT, (int)DIRECTION.DIR_RIGHT, (int)DIRECTION.DIR_DOWN };
-                bool tmp = false;
-                foreach (int dirifck in dir)
+                bool isBorder = false;
+                foreach (int direction in dir)
                 {
-                    Cell nextCell = CellManager.instance.GetNextCell(dirifck, c.id);
+                    Cell nextCell = CellManager.instance.GetNextCell(direction, c.id);
                     if (nextCell != null)
                     {
-                        if (!nextCell.captured) { tmp = true; break; }
+                        if (!nextCell.captured) { isBorder = true; break; }
                     }
                 }
                 float distX = Mathf.Abs(botObjectiveMiddleCell.position.x - c.position.x);
@@ -223,7 +223,7 @@ public class IA : MonoBehaviour
                     maxDistY = distY;
                 }
 
-                if (tmp) { cells.Add(c); }
+                if (isBorder) { cells.Add(c); }
             }
         }
 
@@ -344,16 +344,16 @@ public class IA : MonoBehaviour
             if (c.owner == playerId && c.captured)
             {
                 int[] dir = { (int)DIRECTION.DIR_UP, (int)DIRECTION.DIR_LEFT, (int)DIRECTION.DIR_RIGHT, (int)DIRECTION.DIR_DOWN };
-                bool tmp = false;
-                foreach (int dirifck in dir)
+                bool isBorder = false;
+                foreach (int direction in dir)
                 {
-                    Cell nextCell = CellManager.instance.GetNextCell(dirifck, c.id);
+                    Cell nextCell = CellManager.instance.GetNextCell(direction, c.id);
                     if (nextCell != null)
                     {
-                        if (!nextCell.captured) { tmp = true; break; }
+                        if (!nextCell.captured) { isBorder = true; break; }
                     }
                 }
-                if (tmp && c != null) { cells.Add(c); }
+                if (isBorder && c != null) { cells.Add(c); }
             }
         }
         if (cells.Count > 0)
