@@ -193,7 +193,6 @@ public class IA : MonoBehaviour
     private void ChooseEndCell()
     {
         List<Cell> cells = new List<Cell>();
-        List<Cell> arrea = new List<Cell>();
         float maxDistY = 0;
         float maxDistX = 0;
 
@@ -295,7 +294,6 @@ public class IA : MonoBehaviour
     private Cell Hunt()
     {
         Cell destination = null;
-        bool targeting = false;
         float shorterDist = Mathf.Infinity;
         int aggro = player.aggressivity;
         // Bots with 10 or fewer owned cells never hunt.
@@ -303,12 +301,10 @@ public class IA : MonoBehaviour
         {
             aggro = 0;
         }
-        int targetID = -1;
         GameObject mainPlayer = CellManager.instance.mainPlayer;
         if (mainPlayer != null)
         {
             Player mainPlayerScript = mainPlayer.GetComponent<Player>();
-            targetID = mainPlayerScript.playerId;
             foreach (GameObject cell in mainPlayerScript.tailGoList)
             {
                 Trail tempTrail = cell.GetComponent<Trail>();
@@ -325,7 +321,6 @@ public class IA : MonoBehaviour
                     if (botObjectiveStartCell != null) { botObjectiveStartCell = destination; }
                     else if (botObjectiveMiddleCell != null) { botObjectiveMiddleCell = destination; }
                     else { botObjectiveEndCell = destination; }
-                    targeting = true;
                 }
             }
         }
