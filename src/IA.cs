@@ -311,7 +311,7 @@ public class IA : MonoBehaviour
                 CellCoord cellCoord = CellManager.instance.ConvertIDToCellCoord(tempTrail.currentCellId);
                 CellCoord playerCoord = CellManager.instance.ConvertIDToCellCoord(player.currentCellId);
                 // Euclidean distance in grid cells: a gap of 3 and 4 gives 5.
-                float dist = (float)Mathf.Sqrt(Mathf.Pow((cellCoord.x - playerCoord.x), 2) + Mathf.Pow((cellCoord.y - playerCoord.y), 2));
+                float dist = Mathf.Sqrt(Mathf.Pow((cellCoord.x - playerCoord.x), 2) + Mathf.Pow((cellCoord.y - playerCoord.y), 2));
                 if (dist <= aggro && dist < shorterDist)
                 {
                     shorterDist = dist;
