@@ -305,9 +305,9 @@ public class IA : MonoBehaviour
         if (mainPlayer != null)
         {
             Player mainPlayerScript = mainPlayer.GetComponent<Player>();
-            foreach (GameObject cell in mainPlayerScript.tailGoList)
+            foreach (GameObject trailGo in mainPlayerScript.tailGoList)
             {
-                Trail tempTrail = cell.GetComponent<Trail>();
+                Trail tempTrail = trailGo.GetComponent<Trail>();
                 CellCoord cellCoord = CellManager.instance.ConvertIDToCellCoord(tempTrail.currentCellId);
                 CellCoord playerCoord = CellManager.instance.ConvertIDToCellCoord(player.currentCellId);
                 // Euclidean distance in grid cells: a gap of 3 and 4 gives 5.
