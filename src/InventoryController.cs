@@ -102,9 +102,9 @@ public class InventoryController : MonoBehaviour
 
             }
 
-            // purchasable holds PlayerHasAvatar, so ic.Purchasable ends up true for avatars the
+            // ownsAvatar holds PlayerHasAvatar, so ic.Purchasable ends up true for avatars the
             // player does not own.
-            bool purchasable = AvatarController.instance.PlayerHasAvatar(avatarID);
+            bool ownsAvatar = AvatarController.instance.PlayerHasAvatar(avatarID);
 
             bool noAvatarSelected =
                GameManager.instance.avatarIdText == null || GameManager.instance.avatarIdText.Length == 0;
@@ -122,13 +122,13 @@ public class InventoryController : MonoBehaviour
             bool isScoreUnlocked = AvatarController.instance.IsUnlockedAvatar(avatarID);
             bool isAvailable = AvatarController.instance.IsAvailable(avatarID);
 
-            if (isAvailable || purchasable)
+            if (isAvailable || ownsAvatar)
             {
                 itemIdx++;
                 InventoryItemController ic = item.GetComponent<InventoryItemController>();
-                ic.Purchasable = !purchasable;
+                ic.Purchasable = !ownsAvatar;
                 ic.Selected = isCurrentAvatar;
-                ic.BannerVisible = isEventSpecial && !purchasable;
+                ic.BannerVisible = isEventSpecial && !ownsAvatar;
                 ic.IsUnlockableByScore = isScoreLocked;
                 ic.IsLocked = isScoreLocked && !isScoreUnlocked;
                 ic.UnlockScore = AvatarController.instance.GetUnlockScore(avatarID);
