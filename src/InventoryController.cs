@@ -71,11 +71,11 @@ public class InventoryController : MonoBehaviour
 
         avatarArray.Clear();
 
-        List<string> dic = AvatarController.instance.names;
+        List<string> avatarIds = AvatarController.instance.names;
 
-        for (int i = 0; i < dic.Count; i++)
+        for (int i = 0; i < avatarIds.Count; i++)
         {
-            string avatarID = dic[i];
+            string avatarID = avatarIds[i];
             avatarArray.Add(i);
             GameObject item = null;
             // On later reloads, children are reused by list position i. A reused child keeps its
