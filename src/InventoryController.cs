@@ -251,7 +251,7 @@ public class InventoryController : MonoBehaviour
 
         inventoryPopup.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
 
-        PaperSoundsSoundManagerExtension.Play(SoundManager.Instance, PaperSoundsEnum.interface_openmenu);
+        SoundManager.Instance.Play(PaperSoundsEnum.interface_openmenu);
     }
 
     public void OpenGallery()
@@ -262,7 +262,7 @@ public class InventoryController : MonoBehaviour
     public void Dismiss()
     {
 
-        PaperSoundsSoundManagerExtension.Play(SoundManager.Instance, PaperSoundsEnum.interface_closemenu);
+        SoundManager.Instance.Play(PaperSoundsEnum.interface_closemenu);
 
         GameManager.instance.SaveProgress();
 

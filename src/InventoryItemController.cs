@@ -48,7 +48,7 @@ public class InventoryItemController : MonoBehaviour {
 
 	public void OnItemSelectClicked()
 	{
-        PaperSoundsSoundManagerExtension.Play(SoundManager.Instance, PaperSoundsEnum.interface_selectskin, null);
+        SoundManager.Instance.Play(PaperSoundsEnum.interface_selectskin, null);
 
         Debug.Log("CLICK !");
         // The random-colour entry is stored as an empty avatar id instead of its own id.
