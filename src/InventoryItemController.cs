@@ -177,7 +177,7 @@ public class InventoryItemController : MonoBehaviour {
 			if (avatarPrefab != null) {
 				// Each assignment makes a new instance under the "Avatar" child, centred by
 				// zeroing its anchored position.
-				GameObject prefab = (GameObject) Instantiate(avatarPrefab, Vector3.zero, Quaternion.identity, transform.Find("Avatar"));
+				GameObject prefab = Instantiate(avatarPrefab, Vector3.zero, Quaternion.identity, transform.Find("Avatar"));
 				RectTransform rectTransform = prefab.GetComponent<RectTransform>();
 				rectTransform.anchoredPosition = Vector2.zero;
 
