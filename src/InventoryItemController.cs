@@ -177,8 +177,8 @@ public class InventoryItemController : MonoBehaviour {
 			if (avatarPrefab != null) {
 				// Each assignment makes a new instance under the "Avatar" child, centred by
 				// zeroing its anchored position.
-				GameObject prefab = Instantiate(avatarPrefab, Vector3.zero, Quaternion.identity, transform.Find("Avatar"));
-				RectTransform rectTransform = prefab.GetComponent<RectTransform>();
+				GameObject avatarInstance = Instantiate(avatarPrefab, Vector3.zero, Quaternion.identity, transform.Find("Avatar"));
+				RectTransform rectTransform = avatarInstance.GetComponent<RectTransform>();
 				rectTransform.anchoredPosition = Vector2.zero;
 
 				avatarImage = transform.FindChild("Avatar").GetComponentInChildren<Image>();
