@@ -186,7 +186,7 @@ public class UIManager : MonoBehaviour {
         {
             if (!Dalmevan.Rater.instance)
             {
-                GameObject newRater = Instantiate(raterPrefab) as GameObject;
+                GameObject newRater = Instantiate(raterPrefab);
                 // Parented under the canvas and stretched to fill it: zero offsets pin all four
                 // edges to the parent.
                 newRater.transform.parent = Canvas.transform;
