@@ -358,8 +358,7 @@ public class UIManager : MonoBehaviour {
 
         if (GameManager.instance.avatarIdText != string.Empty)
         {
-            string aivatarId = GameManager.instance.avatarIdText;
-            prefab = AvatarController.instance.GetInventoryPrefab(aivatarId);
+            prefab = AvatarController.instance.GetInventoryPrefab(GameManager.instance.avatarIdText);
         }
         else
         {
