@@ -57,7 +57,7 @@ public class AnalyticsManager : MonoBehaviour {
 			} else if (MixPanelSample.mixpanelGeneratedID <= 25 && (!TutoManager.hasBeenSeen || PlayerPrefs.GetString ("ABGroupe", "") == "RewardedEndGame_5")) {
 				ABGroupe = "RewardedEndGame_5";
 				forceLogMixPanel = true;
-				GameManager.instance.rewardedVideoMode = 2;
+				GameManager.instance.rewardedVideoMode = GameManager.RewardedVideoMode.instantExtraLife;
 			} // Ogury test
 			else if (MixPanelSample.mixpanelGeneratedID > 25 && MixPanelSample.mixpanelGeneratedID <= 30) {
 				Debug.Log ("testOgurySetToTrue");
