@@ -69,7 +69,7 @@ public class QuestManager : MonoBehaviour {
 		// order.
 		foreach(GameObject UISldt in UISlots)
 		{
-			GameObject questSlot = Instantiate(slotPrefab)as GameObject;
+			GameObject questSlot = Instantiate(slotPrefab);
 
 			questSlot.transform.parent = UISldt.transform;
 			questSlot.transform.localPosition = Vector3.zero;
@@ -162,7 +162,7 @@ public class QuestManager : MonoBehaviour {
 			for (int i=0; i<savedQuestIds.Count; i++) {
 				if (savedQuestIds[i] == -1) continue;
                 
-				GameObject quest = Instantiate (questPrefabs [savedQuestIds [i]]) as GameObject;
+				GameObject quest = Instantiate (questPrefabs [savedQuestIds [i]]);
 				quest.transform.parent = this.transform;
 				Quest qComponent = quest.GetComponent<Quest> ();
 				currentQuests.Add (qComponent);
@@ -206,7 +206,7 @@ public class QuestManager : MonoBehaviour {
 		while (currentQuests.Count < MAX_QUEST_COUNT && availableIndices.Count > 0 && loopSafety < 100) {
 			int randomElementIndex = availableIndices[UnityEngine.Random.Range(0, availableIndices.Count)];
 
-			GameObject quest = Instantiate(questPrefabs[randomElementIndex]) as GameObject;
+			GameObject quest = Instantiate(questPrefabs[randomElementIndex]);
 			quest.transform.parent = this.transform;
 			Quest qComponent  = quest.GetComponent<Quest>();
 			qComponent.Activate();	
@@ -287,7 +287,7 @@ public class QuestManager : MonoBehaviour {
 		if (!showPopup) return;
 
 		if (currentQuestPopup != null) Destroy(currentQuestPopup);
-		currentQuestPopup = Instantiate(popupRecapPrefab) as GameObject;
+		currentQuestPopup = Instantiate(popupRecapPrefab);
 		currentQuestPopup.transform.parent = UIManager.instance.Canvas.transform;
 		currentQuestPopup.transform.localScale = new Vector3(1, 1, 1);
 		
@@ -300,7 +300,7 @@ public class QuestManager : MonoBehaviour {
 	public void DisplayQuestValide(int questId)
 	{
 		if (currentQuestPopup != null) Destroy(currentQuestPopup);
-		currentQuestPopup = Instantiate(popupPrefab)as GameObject;
+		currentQuestPopup = Instantiate(popupPrefab);
 		currentQuestPopup.transform.parent = UIManager.instance.Canvas.transform;
 		currentQuestPopup.transform.localScale = new Vector3(1, 1, 1);
 

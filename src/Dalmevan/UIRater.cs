@@ -54,7 +54,7 @@ namespace Dalmevan
 			for (int i = 0; i < 5; i++)
 			{
 				float x = startPos + i * starWidth;
-				GameObject star = Instantiate(starPrefab) as GameObject;
+				GameObject star = Instantiate(starPrefab);
 				star.transform.parent = starContainer.transform;
 				star.transform.localScale = new Vector3(1, 1, 1);
 				star.transform.localPosition = new Vector3(x, y, 0);
