@@ -294,7 +294,7 @@ public class QuestManager : MonoBehaviour {
 		currentQuestPopup.GetComponent<QuestRecapPopup>().ShowPopup();
 	}
 	public void ForceHideQuestRecap(){
-		if(currentQuestPopup!=null)Destroy(currentQuestPopup.gameObject);
+		if(currentQuestPopup!=null)Destroy(currentQuestPopup);
 	}
 	
 	public void DisplayQuestValide(int questId)
