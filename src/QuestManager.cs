@@ -67,11 +67,11 @@ public class QuestManager : MonoBehaviour {
 		missionContainer.SetActive(true);
 		// Each UI slot is bound to a fixed index into currentQuests, so slot order matches quest
 		// order.
-		foreach(GameObject UISldt in UISlots)
+		foreach(GameObject uiSlot in UISlots)
 		{
 			GameObject questSlot = Instantiate(slotPrefab);
 
-			questSlot.transform.parent = UISldt.transform;
+			questSlot.transform.parent = uiSlot.transform;
 			questSlot.transform.localPosition = Vector3.zero;
 			questSlot.transform.localScale = new Vector3(1,1,1);
 			questSlot.GetComponent<QuestSlot>().AttachQuest(questId);
