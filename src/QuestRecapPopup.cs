@@ -18,20 +18,20 @@ public class QuestRecapPopup : MonoBehaviour {
 
 	public void ShowPopup()
 	{
-		int questId = 0;
+		int shownCount = 0;
 		for (int i = 0; i < slots.Length; ++i) {
 			Quest quest = QuestManager.instance.GetQuest(i);
 			if (quest == null || quest.isAlreadyValidated()) 
 			{
 				// Filled cards close up, so each skipped quest hides one of the last slots.
-				slots[slots.Length - 1 - (i - questId)].slot.SetActive(false);
+				slots[slots.Length - 1 - (i - shownCount)].slot.SetActive(false);
 			} 
 			else 
 			{
-				slots[questId].slot.SetActive(true);
-				slots[questId].description.text = quest.GetDescription();
-				slots[questId].icon.sprite = quest.GetSprite();
-				questId++;
+				slots[shownCount].slot.SetActive(true);
+				slots[shownCount].description.text = quest.GetDescription();
+				slots[shownCount].icon.sprite = quest.GetSprite();
+				shownCount++;
 			}
 		}
 
@@ -39,7 +39,7 @@ public class QuestRecapPopup : MonoBehaviour {
 		container.localPosition = Vector3.zero;
 		currentSequence = DOTween.Sequence();
 		// With three quests there are two slides, to x = -385 and -770, one second apart.
-		for(int i=0; i<questId-1; i++) {
+		for(int i=0; i<shownCount-1; i++) {
 			currentSequence.AppendInterval(1).Append(container.DOLocalMoveX(-(i+1)*385, 0.2f));
 		}
 
