@@ -59,8 +59,8 @@ public class QuestSlot : MonoBehaviour {
 		progressionPercent = Mathf.Min(progressionPercent, 1);		
 		progressionBar.GetComponent<RectTransform>().anchorMax = new Vector2(progressionPercent, 1);
 
-		foreach (GameObject coin in movingCoins) {
-			coin.SetActive(false);
+		foreach (GameObject movingCoin in movingCoins) {
+			movingCoin.SetActive(false);
 		}
 
 		// The completed look is kept only after the reward is paid; validated but unpaid quests
