@@ -37,7 +37,6 @@ namespace Dalmevan
 			thanksText.enabled = false;
 			thanksTextStore.enabled = false;
 			descriptionText.enabled = true;
-			float containerWidth = starContainer.GetComponent<RectTransform>().rect.width;
 			float starWidth = starPrefab.GetComponent<RectTransform>().rect.width;
 			float starHeight = starPrefab.GetComponent<RectTransform>().rect.height;
 			// Centres five stars on the container. With starWidth 100, startPos is -200 and x runs
