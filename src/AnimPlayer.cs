@@ -28,14 +28,14 @@ public class AnimPlayer : MonoBehaviour {
         // The x step is scaled by startX/startY so both axes grow in proportion, e.g. 2x1 scale
         // gives x +0.1, y +0.05.
         float ratio = startX / startY;
-        DG.Tweening.ShortcutExtensions.DOScale(transform, new Vector3(startX + xRatio * ratio, startY + yRatio, 1), speed).OnComplete(() => {
+        transform.DOScale(new Vector3(startX + xRatio * ratio, startY + yRatio, 1), speed).OnComplete(() => {
             UnGrow();
         });
     }
 
     public void UnGrow()
     {
-        DG.Tweening.ShortcutExtensions.DOScale(transform, new Vector3(startX, startY, 1), speed).OnComplete(()=> {
+        transform.DOScale(new Vector3(startX, startY, 1), speed).OnComplete(()=> {
             Grow();
         });
     }
