@@ -20,10 +20,8 @@ public class FloatingObject : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		float toUp = startY;
-		float toSide = this.transform.position.x;
 
 		// A sine offset about the height the object started at.
-		this.transform.position = new Vector3(transform.position.x, toUp + amplitude * Mathf.Sin (speed * Time.time), transform.position.z);
+		this.transform.position = new Vector3(transform.position.x, startY + amplitude * Mathf.Sin (speed * Time.time), transform.position.z);
 	}
 }
