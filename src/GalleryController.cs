@@ -170,8 +170,7 @@ public class GalleryController : MonoBehaviour
     GameObject InventoryPrefab(int index)
     {
         string name = itemNames[index];
-        GameObject g = AvatarController.instance.GetInventoryPrefab(name);
-        return g;
+        return AvatarController.instance.GetInventoryPrefab(name);
     }
 
     //-------------------------------------------------------------------------
