@@ -153,7 +153,7 @@ public class TutoManager : MonoBehaviour
 
         hasBeenSeen = true;
         // Loads the scene at build index 0.
-        SceneManager.LoadScene(0);
+        SceneManager.LoadScene((int)Common.Scenes.Main);
     }
 
     public void OnFingerSwipe(LeanFinger finger)
