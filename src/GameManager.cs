@@ -1031,7 +1031,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowTuto()
     {
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene((int)Common.Scenes.Tuto);
     }
 
     public void ShowLeaderboard()

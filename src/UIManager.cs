@@ -550,7 +550,7 @@ public class UIManager : MonoBehaviour {
     public void OpenGallery()
     {
         // Scene build index 2 is loaded on top of the current scene without unloading it.
-        SceneManager.LoadScene(2, LoadSceneMode.Additive);
+        SceneManager.LoadScene((int)Common.Scenes.Gallery_2019, LoadSceneMode.Additive);
     }
     
     public void ShowMultiplierPopup()
