@@ -16,8 +16,8 @@ public class AdManager : MonoBehaviour
     private List<MoPubMediationSetting> mediationSettings = new List<MoPubMediationSetting>();
 
 
-    float interstitialIsFetching;
-    float rewardedVideoIsFetching;
+    float interstitialFetchStartTime;
+    float rewardedVideoFetchStartTime;
 
     public static bool showBanner = false;
     bool bannerCreated = false;
@@ -235,12 +235,12 @@ public class AdManager : MonoBehaviour
         // Requests are throttled: a new batch is sent only when no fetch has started yet (0) or
         // the last one began more than 60 seconds ago. Failure and expiry handlers reset the
         // timestamp to 0 to allow an immediate retry.
-        if (rewardedVideoIsFetching == 0 || (Time.time - rewardedVideoIsFetching) > 60f)
+        if (rewardedVideoFetchStartTime == 0 || (Time.time - rewardedVideoFetchStartTime) > 60f)
         {
             // Nothing is fetched while a loaded video is still waiting to be shown.
             if (rewardedVideoAdUnitsLoaded.Count <= 0)
             {
-                rewardedVideoIsFetching = Time.time;
+                rewardedVideoFetchStartTime = Time.time;
                 rewardedVideoAdUnitsLoaded = new List<string>();
 
                 foreach (var adUnitId in allRewardedVideoAdUnits)
@@ -256,9 +256,9 @@ public class AdManager : MonoBehaviour
         if (GameManager.instance.noAds) return;
         // Same 60 second throttle as FetchVideos, but it runs even when interstitials are already
         // loaded and empties the loaded list.
-        if (interstitialIsFetching == 0 || (Time.time - interstitialIsFetching) > 60f)
+        if (interstitialFetchStartTime == 0 || (Time.time - interstitialFetchStartTime) > 60f)
         {
-            interstitialIsFetching = Time.time;
+            interstitialFetchStartTime = Time.time;
             interstitialAdUnitsLoaded = new List<string>();
             foreach (var adUnitId in allInterstitialAdUnits)
             {
@@ -333,7 +333,7 @@ public class AdManager : MonoBehaviour
 
         // Clearing the timestamp lets FetchVideos request the next video at once instead of
         // waiting out the 60 second throttle.
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         rewardedVideoAdUnitsLoaded = new List<string>();
 
         FetchVideos();
@@ -353,27 +353,27 @@ public class AdManager : MonoBehaviour
 
     public void onRewardedVideoExpired(string adUnitId)
     {
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         rewardedVideoAdUnitsLoaded = new List<string>();
         FetchVideos();
     }
 
     public void onRewardedVideoFailedToPlay(string adUnitId)
     {
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         rewardedVideoAdUnitsLoaded = new List<string>();
         FetchVideos();
     }
 
     public void onRewardedVideoFailed(string error)
     {
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         Debug.Log("Failed");
     }
 
     private void onRewardedVideoFailedEvent(string errorMsg)
     {
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         rewardedVideoAdUnitsLoaded = new List<string>();
         FetchVideos();
     }
@@ -385,27 +385,27 @@ public class AdManager : MonoBehaviour
     private void onInterstitialLoaded(string adUnitId)
     {
         // Clears the rewarded video throttle timestamp, not the interstitial one.
-        rewardedVideoIsFetching = 0f;
+        rewardedVideoFetchStartTime = 0f;
         interstitialAdUnitsLoaded.Add(adUnitId);
     }
 
     private void onInterstitialFailed(string errorMsg)
     {
-        interstitialIsFetching = 0f;
+        interstitialFetchStartTime = 0f;
         interstitialAdUnitsLoaded = new List<string>();
         FetchInterstitials();
     }
 
     private void onInterstitialExpired(string adUnitId)
     {
-        interstitialIsFetching = 0f;
+        interstitialFetchStartTime = 0f;
         interstitialAdUnitsLoaded = new List<string>();
         FetchInterstitials();
     }
 
     private void onInterstitialShown(string adUnitId)
     {
-        interstitialIsFetching = 0f;
+        interstitialFetchStartTime = 0f;
         interstitialAdUnitsLoaded = new List<string>();
         FetchInterstitials();
 
@@ -420,7 +420,7 @@ public class AdManager : MonoBehaviour
 
     private void onInterstitialDismissed(string adUnitId)
     {
-        interstitialIsFetching = 0f;
+        interstitialFetchStartTime = 0f;
 
         AnalyticsManager.LogGAetMX("InterstitialDismissed", 1f);
     }
