@@ -22,7 +22,7 @@ public static class SimplePool
     {
         for (int i = 0; i < qty; i++)
         {
-            GameObject obj = (GameObject)Object.Instantiate(prefab);
+            GameObject obj = Object.Instantiate(prefab);
             prefabOf[obj] = prefab;
             obj.SetActive(false);
             Free(prefab).Push(obj);
@@ -41,7 +41,7 @@ public static class SimplePool
             obj.SetActive(true);
             return obj;
         }
-        GameObject made = (GameObject)Object.Instantiate(prefab, pos, rot);
+        GameObject made = Object.Instantiate(prefab, pos, rot);
         prefabOf[made] = prefab;
         return made;
     }
