@@ -231,7 +231,7 @@ namespace UnityEngine
             root.name = srcGo.name + "(Clone)";
 
             Transform rt = root.transform;
-            if (parent != null && !parent.destroyed)
+            if (parent != null)
             {
                 rt.AttachTo(parent);
                 root.scene = parent.root.go.scene;

@@ -264,7 +264,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 Behaviour b = c as Behaviour;
-                if (b == null || !b.awoken || b.destroyed) continue;
+                if (b == null || !b.awoken) continue;
                 if (b.isEnabled)
                 {
                     if (b is MonoBehaviour m) Send(m, m.Msg.OnDisable);
