@@ -175,7 +175,6 @@ namespace UnityEngine
             internal string[] methods;
         }
 
-        internal static double now { get { return Time.Now; } }
         internal static int SceneForNew() { return loading ? buildingScene : SceneManager.GetActiveScene().buildIndex; }
 
         internal static bool Alive(Behaviour b) { return !b.destroyed && b.isEnabled && b.go.activeInHierarchy; }

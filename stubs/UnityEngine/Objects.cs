@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Engine.now + Math.Max(0f, t)));
+            Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Time.Now + Math.Max(0f, t)));
         }
 
         public static T FindObjectOfType<T>() where T : Object
