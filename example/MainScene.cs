@@ -247,8 +247,7 @@ namespace Example
             // Hidden until a cheat code or the Hardmode_5 AB group shows the modes.
             GameObject b = U.Hidden(U.Btn(name, parent, label));
             U.Img("Barre", b);
-            GameObject lk = U.Img("Lock", b).gameObject;
-            lk.SetActive(locked);
+            U.Img("Lock", b).gameObject.SetActive(locked);
             return b;
         }
 
