@@ -327,7 +327,7 @@ public class CellManager : MonoBehaviour {
 
 		}
 
-		if (  cellId == -1 ||  cellId < 0 || cellId > cellsList.Count){
+		if (  cellId < 0 || cellId > cellsList.Count){
 			return null;
 		}
 		
@@ -412,7 +412,7 @@ public class CellManager : MonoBehaviour {
 			{
 				if( cell.id != startCell.id  )  {
 
-					if( nextCellB == null || ( nextCellB != null && nextCellB.playerId != playerId ) )
+					if( nextCellB == null || nextCellB.playerId != playerId )
 					{
 						nb ++;
 					}
@@ -657,7 +657,6 @@ public class CellManager : MonoBehaviour {
 
 		bool isOrphan = ScanForOrphanZoneRecursive (cell, playerId,p.currentCellId);
 		
-		scannedCellsForPlayer  = (List<int>) scannedOrphanCells[playerId];
 		
 		if (isOrphan) {
 			
@@ -690,14 +689,12 @@ public class CellManager : MonoBehaviour {
 
 
 
-		bool isOrphan = true;
-
 		if( !cell.captured &&  cell.playerId == playerId || cell.id == currentCellId ){
 			return false;
 		}
 		
 		
-		return isOrphan;
+		return true;
 	}
 
 	/// <summary>
@@ -1089,7 +1086,7 @@ public class Cell {
 				
 				scanned.Add(dirList[ scanned.Count]);
 				
-				if( ( nextCell != null && nextCell.captured  &&  nextCell.owner == owner   )){
+				if( nextCell.captured  &&  nextCell.owner == owner ){
 				
 					stop = true;
 

@@ -348,7 +348,7 @@ public class IA : MonoBehaviour
                         if (!nextCell.captured) { isBorder = true; break; }
                     }
                 }
-                if (isBorder && c != null) { cells.Add(c); }
+                if (isBorder) { cells.Add(c); }
             }
         }
         if (cells.Count > 0)
